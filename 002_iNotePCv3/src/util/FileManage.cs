@@ -1,0 +1,283 @@
+using System;
+using System.Linq;
+using System.IO;
+using iNotePC_v3.data;
+using System.Xml;
+using log4net;
+using System.Reflection;
+
+namespace iNotePC_v3.util
+{
+    /// <summary>
+    /// File and folder helpers. Most methods log failures and return false or 0 instead of
+    /// throwing.
+    /// </summary>
+    class FileManage
+    {
+        private static readonly ILog logger = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+        /// <summary>
+        /// Only FileMove sets this. It is null after a success, holds the message after an
+        /// IOException, and stays null after any other exception.
+        /// </summary>
+        public string lastErrorMessage;
+
+        public void SetFileReadOnly(string fileName, bool setReadOnly)
+        {
+            FileInfo fInfo = new FileInfo(fileName);
+            fInfo.IsReadOnly = setReadOnly;
+        }
+        public bool GetFileReadOnly(string fileName)
+        {
+            FileInfo fInfo = new FileInfo(fileName);
+            return fInfo.IsReadOnly;
+        }
+
+        public void MakeDirectory(string strPath)
+        {
+            //If directory doesn't exist, create that
+            DirectoryInfo srcDir = new DirectoryInfo(strPath);
+            //Is exist
+            if (srcDir.Exists == false)
+            { //Create Directory
+                srcDir.Create();
+            }
+        }
+
+        public void WriteUpdateXml(string strData)
+        {
+            try
+            {
+                // The verbatim literal keeps both backslashes, so the path contains a doubled
+                // separator.
+                String updateFile = CommonPathDefine.strUpdatePath + @"\\UpdateInfo.xml";
+                logger.Info("trying to update xml file [" + updateFile + "]");
+                XmlDocument xDoc = new XmlDocument();
+
+                // If the file does not exist, nothing is created or written.
+                if (File.Exists(updateFile))
+                {
+                    xDoc.Load(updateFile);
+
+                    // Every top-level child named "list" gets strData as its text, which replaces
+                    // any child elements it had. The file is saved after each match.
+                    foreach (XmlNode node in xDoc.DocumentElement.ChildNodes)
+                    {
+                        if (node.Name == "list")
+                        {
+                            node.InnerText = strData;
+                            xDoc.Save(updateFile);
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                logger.Error("error while updating file", ex);
+            }
+        }
+
+        public void DeleteDirectory(string srcPath)
+        {
+            DirectoryInfo di = new DirectoryInfo(srcPath);
+
+            // This clears read-only and other attributes so the recursive delete can remove every
+            // file. It runs outside the try, so a missing folder throws to the caller.
+            foreach (FileInfo file in di.GetFiles("*.*", SearchOption.AllDirectories))
+                file.Attributes = FileAttributes.Normal;
+
+            try
+            {
+                Directory.Delete(srcPath, true);   //첫번째인자 : 경로, 두번째인자 : SubDirectory 까지 지우기 여부
+            }
+            catch (Exception ex)
+            {
+                logger.Error("Directory[" + srcPath + "] delete failed", ex);
+            }
+        }
+
+        /// <summary>
+        /// The source name is fileId plus the extension under vinePath, and the target is fileName
+        /// plus the same extension under destPath. An existing target is overwritten.
+        /// </summary>
+        public bool FileCopy(string vinePath, string fileId, string destPath, string fileName, string strExtension)
+        {
+            String srcFilePath = Path.Combine(vinePath, fileId + strExtension);
+            String destFilePath = Path.Combine(destPath, fileName + strExtension);
+
+            try
+            {
+                File.Copy(srcFilePath, destFilePath, true);
+                logger.Info("파일 복사 완료. Src = [" + srcFilePath + "], dest = [" + destFilePath + "]");
+                return true;
+            }
+
+            catch (Exception ex)
+            {
+                logger.Error("error while copying file from [" + srcFilePath + "] to [" + destPath + "]", ex);
+            }
+
+            return false;
+        }
+
+        public bool FileCopy(string srcPath, string destPath)
+        {
+            try
+            {
+                File.Copy(srcPath, destPath, true);
+                logger.Info("파일 복사 완료. Src = [" + srcPath + "], dest = [" + destPath + "]");
+                return true;
+            }
+
+            catch (Exception ex)
+            {
+                logger.Error("error while copying file from [" + srcPath + "] to [" + destPath + "]", ex);
+            }
+
+            return false;
+        }
+
+        /// <summary>
+        /// File.Move does not overwrite, so an existing destination throws IOException. That case,
+        /// like missing files or folders, fills lastErrorMessage without logging.
+        /// </summary>
+        public bool FileMove(string srcPath, string destPath)
+        {
+            try
+            {
+                lastErrorMessage = null;
+                File.Move(srcPath, destPath);
+                return true;
+            }
+            catch (IOException e)
+            {
+                lastErrorMessage = e.Message;
+            }
+            catch (Exception ex)
+            {
+                logger.Error("error while moving file [" + srcPath + "] to [" + destPath + "]", ex);
+            }
+
+            return false;
+        }
+
+        /// <summary>
+        /// Does nothing if the file is missing.
+        /// </summary>
+        public void FileDelete(string path)
+        {
+            if (File.Exists(path))
+            {
+                try
+                {
+                    // Forcing collection and finalizers releases handles that unreferenced objects
+                    // may still hold on the file.
+                    GC.Collect(); //가비지수집
+                    GC.WaitForPendingFinalizers(); //대기중인 쓰레드를 모두 수행시킴
+                    FileInfo fi = new FileInfo(path);
+                    fi.Delete();
+                }
+                catch(Exception ex)
+                {
+                    logger.Error("FileDelete failed", ex);
+                    GC.Collect(); //가비지수집
+                    GC.WaitForPendingFinalizers(); //대기중인 쓰레드를 모두 수행시킴
+                    // This second attempt is not guarded, so a repeated failure propagates to the
+                    // caller.
+                    FileInfo fi = new FileInfo(path);
+                    fi.Delete();
+                }
+            }
+        }
+        /// <summary>
+        /// Any version other than NEW, including UNKNOWN, gets the legacy extensions. Any note type
+        /// other than "e", "w" or "f", including null, maps to PowerPoint.
+        /// </summary>
+        public string GetSafeNoteFileExtension(OfficeVersionEnum officeVersion, string notetype)
+        {
+            if (officeVersion == OfficeVersionEnum.NEW)
+            {
+                if (notetype == "e")
+                {
+                    return ".xlsx";
+                }
+                else if (notetype == "w")
+                {
+                    return ".docx";
+                }
+                else if (notetype == "f")
+                {
+                    return ".pdf";
+                }
+                else
+                {
+                    return ".pptx";
+                }
+            }
+            else
+            {
+                if (notetype == "e")
+                {
+                    return ".xls";
+                }
+                else if (notetype == "w")
+                {
+                    return ".doc";
+                }
+                else if (notetype == "f")
+                {
+                    return ".pdf";
+                }
+                else
+                {
+                    return ".ppt";
+                }
+            }
+        }
+        /// <summary>
+        /// The extension of OrgFileName, with its dot, wins. The note type is used only when that
+        /// name has none, and then only extended formats apply, with unknown types mapping to PDF.
+        /// </summary>
+        public string GetSafeNoteFileExtension(NoteInfoClass CurrentNoteInfo)
+        {
+            string extension = Path.GetExtension(CurrentNoteInfo.OrgFileName);
+            if (string.IsNullOrWhiteSpace(extension))
+            {
+                if (CurrentNoteInfo.NoteType == "e")
+                {
+                    extension = ".xlsx";
+                }
+                else if (CurrentNoteInfo.NoteType == "w")
+                {
+                    extension = ".docx";
+                }
+                else if (CurrentNoteInfo.NoteType == "p")
+                {
+                    extension = ".pptx";
+                }
+                else {
+                    extension = ".pdf";
+                }
+            }
+            return extension;
+        }
+
+        /// <summary>
+        /// Returns 0 for a missing or unreadable file, which cannot be told apart from an empty
+        /// file.
+        /// </summary>
+        public long GetFileSize(string filePath)
+        {
+            try
+            {
+                FileInfo file = new FileInfo(filePath);
+                return file.Length;
+            }
+            catch (Exception ex)
+            {
+                logger.Error("파일 크기 확인 중 오류. file = " + filePath, ex);
+            }
+
+            return 0;
+        }
+    }
+}

@@ -1,0 +1,207 @@
+using System;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Documents;
+
+namespace iNotePC_v3
+{
+    /// <summary>
+    /// Interaction logic for NoteMoveWindow.xaml
+    /// </summary>
+    public partial class NoteMoveWindow : Window
+    {
+        List<StructProjectInfo> listPerson;
+        List<StructProjectInfo> listShared;
+        string noteid;
+        string prjid;
+        int selectedPersonIndex;
+        int selectedSharedIndex;
+        int iType;
+
+        public List<ComboBoxItem> itemsPerson { get; set; }
+        public List<ComboBoxItem> itemsShared { get; set; }
+
+        public NoteMoveWindow()
+        {
+            InitializeComponent();
+            comboBoxPerson.SelectedIndex = 0;
+            comboBoxShared.SelectedIndex = 0;
+        }
+
+        protected override void OnSourceInitialized(EventArgs e)
+        {
+            IconHelper.RemoveIcon(this);
+        }
+
+        /// <summary>
+        /// type 0 offers listShared as destinations and any other value offers listPerson. The
+        /// second box always starts with a placeholder whose value is "0", so a selected index i
+        /// above 0 maps to entry i-1 of the offered list. The lists are stored by reference and are
+        /// not copied.
+        /// </summary>
+        public void SetComboBox(ref List<StructProjectInfo> listPerson,
+                                ref List<StructProjectInfo> listShared,
+                                string noteid, string prjid, int type)
+        {
+            InitializeComponent();
+
+            //순서를 정렬하여야 하나, 이전 순서 그대로 유지할 때, 더 잘 보이고 편리한 것 같아서 정렬하지 않는다.
+            this.listPerson = listPerson;
+            this.listShared = listShared;
+            this.noteid = noteid;
+            this.prjid = prjid;
+            this.iType = type;
+
+            itemsPerson = new List<ComboBoxItem>();
+            itemsShared = new List<ComboBoxItem>();
+
+            if (type == 0)  // 공유노트에서 개인노트로의 이동
+            {
+                itemsPerson.Add(new ComboBoxItem()
+                { name = "공용폴더", value = "0" });
+
+                itemsShared.Add(new ComboBoxItem()
+                { name = "과제를 선택하세요", value = "0" });
+
+                for (int i = 0; i < this.listShared.Count; i++)
+                {
+                    itemsShared.Add(new ComboBoxItem()
+                    { name = this.listShared[i].Title, value = this.listShared[i].PrjId });
+                }
+            }
+            else    // 개인노트에서 공유노트로의 이동
+            {
+                itemsPerson.Add(new ComboBoxItem()
+                { name = "개인폴더", value = "0" });
+
+                itemsShared.Add(new ComboBoxItem()
+                { name = "과제를 선택하세요", value = "0" });
+
+                for (int i = 0; i < listPerson.Count; i++)
+                {
+                    itemsShared.Add(new ComboBoxItem()
+                    { name = listPerson[i].Title, value = listPerson[i].PrjId });
+                }
+            }
+
+            if(this.listShared.Count > 0)
+            {
+                comboBoxShared.IsEnabled = true;
+            }
+            else
+            {
+                comboBoxShared.IsEnabled = false;
+            }
+
+            comboBoxPerson.ItemsSource = itemsPerson;
+            comboBoxShared.ItemsSource = itemsShared;
+        }
+
+        private void btnMove_Click(object sender, RoutedEventArgs e)
+        {
+            // Index 0 is the placeholder, and the field stays 0 until the second box reports a
+            // selection, so a move needs a real project pick first.
+            if (selectedSharedIndex == 0)
+            {
+                MessageBox.Show("과제를 선택해주십시오.", "과제 선택 오류");
+                return;
+            }
+
+            if (this.iType == 0)    // 노트항목이 공유노트일 때, 그 노트를 개인노트로 이동
+            {
+                // The value is the PrjId of the chosen project. The last argument to MoveNote is 0
+                // here and 1 in the other branch; otherwise both branches do the same.
+                ComboBoxItem dataShared = (ComboBoxItem)comboBoxShared.Items[selectedSharedIndex];
+
+                MainWindow w = (MainWindow)Owner;
+                w.MoveNote(this, dataShared.value, this.noteid, 0);
+            }
+            else    // 노트항목이 개인노트일 때, 그 노트를 공유노트로 이동
+            {
+                ComboBoxItem dataShared = (ComboBoxItem)comboBoxShared.Items[selectedSharedIndex];
+
+                MainWindow w = (MainWindow)Owner;
+                w.MoveNote(this, dataShared.value, this.noteid, 1);
+            }
+            this.Close();
+        }
+
+        private void btnCancel_Click(object sender, RoutedEventArgs e)
+        {
+            this.Close();
+        }
+
+        /// <summary>
+        /// Only indexes 1 and 2 rebuild the destination list; any other selection leaves it as it
+        /// is. The project the note is already in is left out of the rebuilt list.
+        /// </summary>
+        private void comboBoxPerson_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            selectedPersonIndex = comboBoxPerson.SelectedIndex;
+
+            // 공유 과제 선택한 경우
+            if (selectedPersonIndex == 1)   // 개인노트에서 공유노트로
+            {
+                // A List<T> raises no change notifications, so the source is detached while the
+                // list is rebuilt and attached again afterwards to make the box read it anew.
+                itemsShared.Clear();
+                comboBoxShared.ItemsSource = null;
+                itemsShared.Add(new ComboBoxItem() { name = "과제를 선택하세요", value = "0" });
+
+                if (listPerson.Count > 0)
+                {
+                    for(int i=0;i< listPerson.Count;i++)
+                    {
+                        if(this.listPerson[i].PrjId != this.prjid)// 이동하지 않고 원래 소속한 과제는 이동 리스트 제외
+                        {
+                            itemsShared.Add(new ComboBoxItem() { name = listPerson[i].Title, value = listPerson[i].PrjId });
+                        }                        
+                    }
+
+                    comboBoxShared.IsEnabled = true;
+                }
+                else    // 공유 과제가 없다.
+                {
+                    comboBoxShared.IsEnabled = false;
+                }
+
+                comboBoxShared.ItemsSource = itemsShared;
+                // Going back to the placeholder also resets selectedSharedIndex to 0, so a pick
+                // from the old list cannot be used by the move.
+                comboBoxShared.SelectedIndex = 0;
+            }
+            else if (selectedPersonIndex == 2)   // 공유노트에서 개인노트로
+            {
+                itemsShared.Clear();
+                comboBoxShared.ItemsSource = null;
+                itemsShared.Add(new ComboBoxItem() { name = "과제를 선택하세요.", value = "0" });
+
+                if (listShared.Count > 0)
+                {
+                    for (int i = 0; i < listShared.Count; i++)
+                    {
+                        if (this.listShared[i].PrjId != this.prjid)// 이동하지 않고 원래 소속한 과제는 이동 리스트 제외
+                        {
+                            itemsShared.Add(new ComboBoxItem() { name = listShared[i].Title, value = listShared[i].PrjId });
+                        }
+                    }
+
+                    comboBoxShared.IsEnabled = true;
+                }
+                else    // 공유 과제가 없다.
+                {
+                    comboBoxShared.IsEnabled = false;
+                }
+
+                comboBoxShared.ItemsSource = itemsShared;
+                comboBoxShared.SelectedIndex = 0;
+            }
+        }
+
+        private void comboBoxShared_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            selectedSharedIndex = comboBoxShared.SelectedIndex;
+        }
+    }
+}

@@ -8,13 +8,13 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System.Windows.Threading;
 using System.Windows.Controls;
-using System.Security.Cryptography;
 using System.Xml;
-using System.Linq;
 using System.IO.Compression;
 using MessageBox = System.Windows.MessageBox;
 using Microsoft.Win32;
 using System.Text;
+using iNotePC_v3;
+using iNotePC_v3.util;
 
 namespace iNoteUpdate_v1
 {
@@ -57,7 +57,7 @@ namespace iNoteUpdate_v1
         /// <summary>
         /// Temporary path
         /// </summary>
-        readonly string strTempPath = System.IO.Path.GetTempPath() + "\\ElvoTra\\i-Note PC v3.1\\ResearchNoteUpdate";
+        readonly string strTempPath = System.IO.Path.GetTempPath() + "\\JALDEVIA-i\\i-Note PC v3.1\\ResearchNoteUpdate";
 
         /// <summary>
         /// Local app path
@@ -511,7 +511,7 @@ namespace iNoteUpdate_v1
         /// <param name="strData">Description data</param>
         private void WriteXml(string strData)
         {
-            string strPath = Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData) + "\\ElvoTra\\i-Note PC v3.1\\Update\\UpdateInfo.xml";
+            string strPath = Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData) + "\\JALDEVIA-i\\i-Note PC v3.1\\Update\\UpdateInfo.xml";
 
             try
             {
@@ -546,7 +546,7 @@ namespace iNoteUpdate_v1
         {
             string sResult = "";
 
-            string strPath = Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData) + "\\ElvoTra\\i-Note PC v3.1\\Update\\UpdateInfo.xml";
+            string strPath = Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData) + "\\JALDEVIA-i\\i-Note PC v3.1\\Update\\UpdateInfo.xml";
 
             XmlDocument xmldoc = new XmlDocument();
             xmldoc.Load(strPath);
@@ -663,7 +663,7 @@ namespace iNoteUpdate_v1
                                         Dictionary<string, object> registryBackup = new Dictionary<string, object>();
                                         string installerPath;
 
-                                        using (RegistryKey key = Registry.CurrentUser.OpenSubKey("Software\\\\ElvoTra\\\\i-Note PC v3.1"))
+                                        using (RegistryKey key = Registry.CurrentUser.OpenSubKey("Software\\\\JALDEVIA-i\\\\i-Note PC v3.1"))
                                         {
                                             foreach (string valueName in key.GetValueNames())
                                             {
@@ -926,7 +926,7 @@ namespace iNoteUpdate_v1
                                 Dictionary<string, object> registryBackup = new Dictionary<string, object>();
                                 string installerPath;
 
-                                using (RegistryKey key = Registry.CurrentUser.OpenSubKey("Software\\\\ElvoTra\\\\i-Note PC v3.1"))
+                                using (RegistryKey key = Registry.CurrentUser.OpenSubKey("Software\\\\JALDEVIA-i\\\\i-Note PC v3.1"))
                                 {
                                     foreach (string valueName in key.GetValueNames())
                                     {
@@ -998,8 +998,8 @@ namespace iNoteUpdate_v1
                                 }
                             }
                             string localAppDataPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
-                            string aSourcePath = localAppDataPath + "\\ElvoTra\\i-Note PC v3.0";
-                            string bTargetPath = localAppDataPath + "\\ElvoTra\\i-Note PC v3.1";
+                            string aSourcePath = localAppDataPath + "\\JALDEVIA-i\\i-Note PC v3.0";
+                            string bTargetPath = localAppDataPath + "\\JALDEVIA-i\\i-Note PC v3.1";
 
                             // 폴더가 존재하는지 확인
                             if (Directory.Exists(aSourcePath))

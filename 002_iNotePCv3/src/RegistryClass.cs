@@ -1,5 +1,6 @@
 using log4net;
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using Microsoft.Win32;
 
@@ -8,6 +9,11 @@ namespace iNotePC_v3
     class RegistryClass
     {
         private static readonly ILog logger = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
+
+        /// <summary>
+        /// The values of the key as UpdateRegistry found them, for RollbackRegistry
+        /// </summary>
+        private static Dictionary<string, object> registryBackup = new Dictionary<string, object>();
 
         /// <summary>
         /// 레지스트리 저장 메소드
@@ -97,5 +103,58 @@ namespace iNotePC_v3
             regkey.Close();
         }
 
+
+        /// <summary>
+        /// 업데이트 시작 전 레지스트리 정리 (v3.0 -> v3.1)
+        /// Values of the v3.0 key that the v3.1 key lacks are copied over, then the values are kept for RollbackRegistry.
+        /// </summary>
+        public static void UpdateRegistry()
+        {
+            using (RegistryKey oldkey = Registry.CurrentUser.OpenSubKey(@"Software\\JALDEVIA-i\\i-Note PC v3.0"))
+            using (RegistryKey regkey = Registry.CurrentUser.CreateSubKey(@"Software\\JALDEVIA-i\\i-Note PC v3.1", RegistryKeyPermissionCheck.ReadWriteSubTree))
+            {
+                if (oldkey != null)
+                {
+                    foreach (string name in oldkey.GetValueNames())
+                    {
+                        if (regkey.GetValue(name) == null)
+                            regkey.SetValue(name, oldkey.GetValue(name), oldkey.GetValueKind(name));
+                    }
+                }
+
+                registryBackup = new Dictionary<string, object>();
+                foreach (string name in regkey.GetValueNames())
+                    registryBackup[name] = regkey.GetValue(name);
+            }
+        }
+
+        /// <summary>
+        /// 백업한 레지스트리 값 복원 (재설치 후)
+        /// </summary>
+        public static void RestoreRegistry(Dictionary<string, object> backup)
+        {
+            using (RegistryKey regkey = Registry.CurrentUser.CreateSubKey(@"Software\\JALDEVIA-i\\i-Note PC v3.1", RegistryKeyPermissionCheck.ReadWriteSubTree))
+            {
+                foreach (KeyValuePair<string, object> pair in backup)
+                    regkey.SetValue(pair.Key, pair.Value);
+            }
+        }
+
+        /// <summary>
+        /// 업데이트 실패 시 레지스트리를 UpdateRegistry 당시의 값으로 되돌림
+        /// </summary>
+        public static void RollbackRegistry()
+        {
+            using (RegistryKey regkey = Registry.CurrentUser.CreateSubKey(@"Software\\JALDEVIA-i\\i-Note PC v3.1", RegistryKeyPermissionCheck.ReadWriteSubTree))
+            {
+                foreach (string name in regkey.GetValueNames())
+                {
+                    if (!registryBackup.ContainsKey(name))
+                        regkey.DeleteValue(name, false);
+                }
+            }
+
+            RestoreRegistry(registryBackup);
+        }
     }
 }

@@ -1,6 +1,7 @@
 using log4net;
 using System;
 using System.IO;
+using System.IO.Compression;
 using System.Reflection;
 
 namespace iNotePC_v3

@@ -106,39 +106,4 @@ namespace iNotePC_v3
         }
         
     }
-
-
-    public class ContentInfo
-    {
-        public string Uid { get; set; }
-        public string ImageSrc { get; set; }
-
-        public string PrjTitle { get; set; }
-        public string PrjStatus { get; set; }
-        public string PrjStatus2 { get; set; }
-        public string color { get; set; }
-    }
-
-    public class NoteInfo
-    {
-        public string Uid { get; set; }
-        public string ImageSrc { get; set; }
-
-        public string NoteTitle { get; set; }
-        public string NoteCreator { get; set; }
-        public string NoteDate { get; set; }
-        public string NoteStatus { get; set; }
-        public string NoteStatus2 { get; set; }
-        public string NoteFile { get; set; }
-        public string color { get; set; }
-
-        public string NoteType { get; set; }
-
-        public StructNoteInfo NoteData
-        {
-            get; set;
-        }
-
-             
-    }
 }

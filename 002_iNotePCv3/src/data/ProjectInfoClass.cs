@@ -193,11 +193,18 @@ namespace iNotePC_v3.data
             };
         }
 
-        /* 보관함 프로젝트 이미지 src */
-        public string GetImageSrc(bool selected)
+        /* 과제 목록에서 이 과제의 정보 (ContentInfo.ProjectData 와 같은 모양으로 쓰인다) */
+        [JsonIgnore]
+        public ProjectInfoClass ProjectData
         {
-            // The open icon is used when selected and the closed icon otherwise.
-            if (selected)
+            get { return this; }
+        }
+
+        /* 보관함 프로젝트 이미지 src */
+        public string GetImageSrc(bool hasExpiredDate)
+        {
+            // The open icon is used when hasExpiredDate is true and the closed icon otherwise.
+            if (hasExpiredDate)
                 return "/Image/icon_project_open.png";
 
             return "/Image/icon_project_close.png";

@@ -141,15 +141,15 @@ namespace iNotePC_v3.util
         }
 
         /// <summary>
-        /// strPath is the folder that holds a Data subfolder. For a folder B, the file opened is
-        /// B\Data\NoteData.accdb. The local strFileName shadows the field, so the main database
+        /// strPath is the folder that holds a DB subfolder, as in a backup archive. For a folder B, the
+        /// file opened is B\DB\NoteData.accdb. The local strFileName shadows the field, so the main database
         /// path is not changed. On any failure the objects made so far are closed and false is
         /// returned.
         /// </summary>
         public bool ConnectionBkDB(string strPath)
         {
             logger.Debug("Path =====> " + strPath);
-            string strFileName = strPath + "\\Data\\NoteData.accdb";
+            string strFileName = strPath + "\\DB" + DB_FILENAME;
             try
             {
                 constrBk = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + strFileName + ";Mode=ReadWrite;Jet OLEDB:DataBase Password=" + strPassword;
@@ -2738,6 +2738,64 @@ namespace iNotePC_v3.util
 
             logger.Debug("============ DataRecovery Ended ============");
             return bRet;
+        }
+
+        /// <summary>
+        /// 복구 후 과제의 노트 파일 목록을 다시 만든다: a file_info row is added for each note file
+        /// (NOTE_FILE) of the project that is in the note folder and has no row. Errors are only logged.
+        /// </summary>
+        public void RecoverFileList(string prjid)
+        {
+            RecoverFileRows(prjid, "NOTE_FILE");
+        }
+
+        /// <summary>
+        /// The same for the notes' PDF files (PRESERVE_FILE), the copies that are shared.
+        /// </summary>
+        public void RecoverShareFileList(string prjid)
+        {
+            RecoverFileRows(prjid, "PRESERVE_FILE");
+        }
+
+        // column is one of the two note_info column names above.
+        private void RecoverFileRows(string prjid, string column)
+        {
+            logger.Debug("prjid =====> " + prjid + ", column = " + column);
+            List<string> fileIds = new List<string>();
+            try
+            {
+                using (OleDbConnection conn = new OleDbConnection(constr))
+                {
+                    conn.Open();
+                    using (OleDbCommand dbCommand = new OleDbCommand())
+                    {
+                        dbCommand.Connection = conn;
+                        dbCommand.CommandText = "SELECT " + column + " FROM note_info WHERE PRJ_ID = @PRJ_ID AND " + column + " NOT IN (SELECT FILE_ID FROM file_info)";
+                        dbCommand.Parameters.AddWithValue("@PRJ_ID", prjid);
+                        using (OleDbDataReader dbDataReader = dbCommand.ExecuteReader())
+                        {
+                            while (dbDataReader.Read())
+                            {
+                                fileIds.Add(dbDataReader[0].ToString());
+                            }
+                        }
+                    }
+                }
+
+                foreach (string fileId in fileIds)
+                {
+                    string[] files = string.IsNullOrWhiteSpace(fileId) ? new string[0] : Directory.GetFiles(CommonPathDefine.strVinePath, fileId + ".*");
+                    if (files.Length > 0)
+                    {
+                        FileInfo file = new FileInfo(files[0]);
+                        InsertFileInfo(new FileInfoClass(fileId, prjid) { ContentType = file.Extension, Name = file.Name, FileSize = file.Length });
+                    }
+                }
+            }
+            catch (Exception e)
+            {
+                logger.Error("[Error] RecoverFileRows prjid = [" + prjid + "], column = " + column, e);
+            }
         }
 
         #endregion

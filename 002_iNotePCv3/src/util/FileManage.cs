@@ -21,6 +21,11 @@ namespace iNotePC_v3.util
         /// </summary>
         public string lastErrorMessage;
 
+        /// <summary>
+        /// 백업, 복구, 가져오기의 결과를 MessageBox 로 보일지(true), 프로그램의 확인 창으로 보일지(false)
+        /// </summary>
+        public bool useMessageBox = true;
+
         public void SetFileReadOnly(string fileName, bool setReadOnly)
         {
             FileInfo fInfo = new FileInfo(fileName);
@@ -259,6 +264,112 @@ namespace iNotePC_v3.util
                 }
             }
             return extension;
+        }
+
+        /// <summary>
+        /// 폴더를 zip 파일로 백업 (outputPath\fileName). The archive holds the folder's contents
+        /// (DB\NoteData.accdb, DataFile\...), the layout ImportDbData and ImportContentData read.
+        /// </summary>
+        public bool zip_directory(string outputPath, string sourcePath, string fileName)
+        {
+            try
+            {
+                ZipClass.CreateZIPFile(sourcePath, Path.Combine(outputPath, fileName));
+                return true;
+            }
+            catch (Exception ex)
+            {
+                logger.Error("zip 파일 생성 실패. source = [" + sourcePath + "]", ex);
+            }
+
+            return false;
+        }
+
+        /// <summary>
+        /// 백업 zip 파일로 모든 자료를 복구: the local database and note files are replaced by the
+        /// archive's DB and DataFile folders. Current data is cleared before the copy.
+        /// </summary>
+        public void ImportDbData(string zipPath, out bool isResult)
+        {
+            isResult = false;
+            string tempPath = Path.Combine(Path.GetTempPath(), "Temp_backup_" + DateTime.Now.ToString("yyyyMMddHHmmss"));
+            try
+            {
+                MakeDirectory(tempPath);
+                ZipClass.ExtractZIPFile(zipPath, tempPath);
+
+                DeleteDirectoryIfExists(CommonPathDefine.strDataPath);
+                DeleteDirectoryIfExists(CommonPathDefine.strVinePath);
+                MakeDirectory(CommonPathDefine.strDataPath);
+                MakeDirectory(CommonPathDefine.strVinePath);
+
+                CopyFolderFiles(Path.Combine(tempPath, "DataFile"), CommonPathDefine.strVinePath);
+                CopyFolderFiles(Path.Combine(tempPath, "DB"), CommonPathDefine.strDataPath);
+                isResult = true;
+            }
+            catch (Exception ex)
+            {
+                logger.Error("백업 복구 실패. file = [" + zipPath + "]", ex);
+            }
+            finally
+            {
+                DeleteDirectoryIfExists(tempPath);
+            }
+        }
+
+        /// <summary>
+        /// 백업 zip 파일에서 노트 가져오기: the archive's note files are added to the note folder
+        /// (same names are overwritten) and its database rows are added to the local database.
+        /// </summary>
+        public void ImportContentData(string zipPath, out bool isResult)
+        {
+            isResult = false;
+            string tempPath = Path.Combine(Path.GetTempPath(), "Temp_backup_" + DateTime.Now.ToString("yyyyMMddHHmmss"));
+            try
+            {
+                MakeDirectory(tempPath);
+                ZipClass.ExtractZIPFile(zipPath, tempPath);
+
+                MakeDirectory(CommonPathDefine.strVinePath);
+                CopyFolderFiles(Path.Combine(tempPath, "DataFile"), CommonPathDefine.strVinePath);
+
+                DataBaseClass db = new DataBaseClass();
+                db.ConnectionDB();
+                isResult = db.ConnectionBkDB(tempPath) && db.DataRecovery(tempPath);
+            }
+            catch (Exception ex)
+            {
+                logger.Error("노트 가져오기 실패. file = [" + zipPath + "]", ex);
+            }
+            finally
+            {
+                DeleteDirectoryIfExists(tempPath);
+            }
+        }
+
+        // Only the top-level files are copied, overwriting files of the same name.
+        private void CopyFolderFiles(string srcPath, string destPath)
+        {
+            if (Directory.Exists(srcPath))
+            {
+                foreach (string file in Directory.GetFiles(srcPath))
+                {
+                    string dest = Path.Combine(destPath, Path.GetFileName(file));
+                    if (File.Exists(dest))
+                    {
+                        File.SetAttributes(dest, FileAttributes.Normal);
+                    }
+                    File.Copy(file, dest, true);
+                }
+            }
+        }
+
+        private void DeleteDirectoryIfExists(string path)
+        {
+            if (Directory.Exists(path))
+            {
+                DeleteDirectory(path);
+            }
         }
 
         /// <summary>

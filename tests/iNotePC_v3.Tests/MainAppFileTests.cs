@@ -5,6 +5,9 @@ using iNotePC_v3.data;
 using iNotePC_v3.util;
 using Xunit;
 
+// Mono may let another test class start while the module initializer below still runs: tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace System.Runtime.CompilerServices
 {
     [AttributeUsage(AttributeTargets.Method)]

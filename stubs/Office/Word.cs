@@ -1,0 +1,75 @@
+// Stand-in for Microsoft Word, driven through Microsoft.Office.Interop.Word: only the members i-Note PC calls.
+// Documents open and save the given file as it is; ExportAsFixedFormat writes a PDF; there is no printer here, so
+// PrintOut fails as Word does without one.
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+using OfficeStandIn;
+
+namespace Microsoft.Office.Interop.Word
+{
+    public enum WdExportFormat
+    {
+        wdExportFormatPDF = 17
+    }
+
+    public interface _Application
+    {
+        void Quit();
+    }
+
+    public interface _Document
+    {
+        void Close();
+    }
+
+    public class Application : _Application
+    {
+        public bool Visible { get; set; }
+        public Documents Documents { get; } = new Documents();
+
+        public void Quit() => Documents.open.Clear();
+    }
+
+    public class Documents
+    {
+        internal readonly List<Document> open = new List<Document>();
+
+        public int Count => open.Count;
+
+        public Document Add() => Track(new Document(this, new OfficeFile(null, false)));
+
+        public Document Open(object FileName, object ReadOnly = null) => Track(new Document(this, new OfficeFile((string)FileName, ReadOnly is true)));
+
+        private Document Track(Document document)
+        {
+            open.Add(document);
+            return document;
+        }
+    }
+
+    public class Document : _Document
+    {
+        private readonly Documents documents;
+        private readonly OfficeFile file;
+
+        internal Document(Documents documents, OfficeFile file)
+        {
+            this.documents = documents;
+            this.file = file;
+        }
+
+        public bool Saved { get; set; } = true;
+
+        public void Save()
+        {
+            file.Save();
+            Saved = true;
+        }
+
+        public void PrintOut() => throw new COMException("There is no printer.");
+
+        public void Close() => documents.open.Remove(this);
+
+        public void ExportAsFixedFormat(string OutputFileName, WdExportFormat ExportFormat) => OfficeFile.WritePdf(OutputFileName);
+    }
+}

@@ -1,9 +1,11 @@
 using iNotePC_v3;
 using log4net;
-using Microsoft.Office.Interop.Word;
 using System;
+using System.Diagnostics;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.InteropServices;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 
 namespace iNotePC_v3.ctl
@@ -79,6 +81,56 @@ namespace iNotePC_v3.ctl
             catch (System.Exception e)
             {
                 System.Windows.Forms.MessageBox.Show("Error initializing Word: " + e.Message);
+            }
+        }
+
+        private IntPtr GetWordAppHandle()
+        {
+            // PowerPointControl 과 같은 방식: 가장 최근 실행된 Word 프로세스의 main window handle
+            var latestWord = Process.GetProcessesByName("WINWORD").OrderByDescending(p => p.StartTime).FirstOrDefault();
+            return latestWord == null ? IntPtr.Zero : latestWord.MainWindowHandle;
+        }
+
+        /**
+         * Document 오픈: Word 창을 host panel 의 자식 창으로 설정
+         */
+        public async void OpenDocument(string filePath, Microsoft.Office.Core.MsoTriState isReadOnly)
+        {
+            try
+            {
+                document = wordApp.Documents.Open(filePath, ReadOnly: isReadOnly == Microsoft.Office.Core.MsoTriState.msoTrue);
+                wordApp.Visible = true;
+
+                wordWindowHandle = await Task.Run(() => GetWordAppHandle());
+                if (wordWindowHandle == IntPtr.Zero)
+                {
+                    throw new InvalidOperationException("Failed to get Word window handle.");
+                }
+
+                SetParent(wordWindowHandle, _hostControl.Handle);
+                uint style = GetWindowLong(wordWindowHandle, GWL_STYLE);
+                style &= ~(WS_MAXIMIZEBOX | WS_MINIMIZEBOX | WS_SYSMENU | WS_THICKFRAME | WS_BORDER | WS_OVERLAPPEDWINDOW | WS_CHILD);
+                style |= WS_VISIBLE;
+                SetWindowLong(wordWindowHandle, GWL_STYLE, style);
+                _hostControl.Resize += HostControl_Resize;
+                HostControl_Resize(_hostControl, EventArgs.Empty);
+
+                DocumentOpened?.Invoke(this, null);
+            }
+            catch (System.Exception ex)
+            {
+                log.Error("Error opening document: " + ex.Message);
+                System.Windows.Forms.MessageBox.Show("문서를 열 수 없습니다. 프로세스 확인 후 다시 시도해주세요.");
+            }
+        }
+
+        public void SetFocus()
+        {
+            _hostControl?.Focus();
+
+            if (wordWindowHandle != IntPtr.Zero)
+            {
+                SetWindowPos(wordWindowHandle, IntPtr.Zero, 0, 0, _hostControl.Width, _hostControl.Height, SWP_SHOWWINDOW | SWP_NOACTIVATE);
             }
         }
 

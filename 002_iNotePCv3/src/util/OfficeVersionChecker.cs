@@ -68,7 +68,8 @@ namespace iNotePC_v3.util
         {
             try
             {
-                if (obj != null)
+                // The Office stand-in (stubs/Office) is no COM object: only a COM object is released.
+                if (obj != null && Marshal.IsComObject(obj))
                 {
                     // Collecting first finalizes other wrappers still pointing at Excel before
                     // this one is released.

@@ -13,7 +13,6 @@ using System.Linq;
 using System.Net;
 using System.Text;
 using System.Text.RegularExpressions;
-using System.Threading;
 using System.Web;
 using Newtonsoft.Json.Linq;
 
@@ -51,18 +50,22 @@ namespace iNoteServer
         public void Start()
         {
             listener.Start();
-            new Thread(() =>
+            listener.BeginGetContext(Accept, null);
+        }
+
+        void Accept(IAsyncResult ar)
+        {
+            HttpListenerContext c;
+            try
             {
-                while (listener.IsListening)
-                {
-                    try
-                    {
-                        HttpListenerContext c = listener.GetContext();
-                        ThreadPool.QueueUserWorkItem(_ => Serve(c));
-                    }
-                    catch (Exception) { }
-                }
-            }) { IsBackground = true }.Start();
+                c = listener.EndGetContext(ar);
+            }
+            catch (Exception)
+            {
+                return;  // stopped
+            }
+            listener.BeginGetContext(Accept, null);
+            Serve(c);
         }
 
         public void Stop() => listener.Close();
@@ -176,6 +179,7 @@ namespace iNoteServer
                 JObject r = (JObject)n.DeepClone();
                 r["orgFileName"] = FileName((string)n["orgFileId"]);
                 r["pdfFileName"] = FileName((string)n["pdfFileId"]);
+                r["managerId"] = Project((string)n["projectId"])?["managerId"];
                 array.Add(r);
             }
             JObject reply = Ok("noteList", array);
@@ -285,7 +289,7 @@ namespace iNoteServer
                         return Fail("002");
                     foreach (JToken n in created)
                     {
-                        JObject note = new JObject { ["id"] = Guid.NewGuid().ToString(), ["creDate"] = Now(), ["regDate"] = Now() };
+                        JObject note = new JObject { ["id"] = Guid.NewGuid().ToString(), ["creDate"] = Now(), ["regDate"] = Now(), ["registrantId"] = user };
                         Copy(n, note, NoteFields);
                         Modified(note, user);
                         Lock(note, user, false);
@@ -365,6 +369,7 @@ namespace iNoteServer
                     n["id"] = Guid.NewGuid().ToString();
                     n["projectId"] = projectId;
                     n["regDate"] = Now();
+                    n["registrantId"] = user;
                     foreach (string key in new[] { "orgFileId", "pdfFileId" })
                     {
                         string from = (string)n[key];

@@ -1,11 +1,17 @@
 extern alias updater;
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Net;
 using System.Net.Sockets;
+using iNotePC_v3.data;
+using iNotePC_v3.data.response;
+using iNotePC_v3.util;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using HttpClass = iNotePC_v3.util.HttpClass;
 using UpdaterHttp = updater::iNotePC_v3.HttpClass;
 using ZipClass = updater::iNotePC_v3.ZipClass;
 
@@ -38,6 +44,62 @@ namespace iNotePC_v3.Tests
         {
             server.Stop();
             Directory.Delete(dir, true);
+        }
+
+        HttpClass LoggedIn()
+        {
+            HttpClass web = new HttpClass();
+            web.GetWebLogin(url + "/app/auth/processing", "kim", "secret");
+            return web;
+        }
+
+        [Fact]
+        public void MainApp_LogsInWithTheForm_AndItsSessionCookieCarriesTheNextCall()
+        {
+            HttpClass web = new HttpClass();
+            const string listRequest = "{\"nowPage\":null,\"perPage\":0}";
+
+            Assert.Equal("001", JsonConvert.DeserializeObject<LoginResponse>(web.GetWebLogin(url + "/app/auth/processing", "kim", "wrong")).errorCode);
+            Assert.Equal("F", JsonConvert.DeserializeObject<ContentListResponse>(web.GetWebRequestJSON(url + "/app/project/list.do", listRequest)).result);
+
+            Assert.Equal("kim", JsonConvert.DeserializeObject<LoginResponse>(web.GetWebLogin(url + "/app/auth/processing", "kim", "secret")).userId);
+            Assert.Equal("S", JsonConvert.DeserializeObject<ContentListResponse>(web.GetWebRequestJSON(url + "/app/project/list.do", listRequest)).result);
+        }
+
+        [Fact]
+        public void MainApp_CreatesAProject_ThenListsIt()
+        {
+            HttpClass web = LoggedIn();
+            // The fields ServerRequest.GetRequestNewContent sends
+            JObject project = new JObject { ["id"] = "p1", ["name"] = "연구과제", ["description"] = "", ["code"] = "RN-01", ["manager"] = "김연구",
+                ["title"] = "사업", ["majorDept"] = "", ["orderDept"] = "", ["partnerDept"] = "", ["startDate"] = "2024-01-01", ["endDate"] = "2024-12-31", ["status"] = "C" };
+
+            Assert.Equal("S", (string)JObject.Parse(web.GetWebRequestJSON(url + "/app/project/create.do", project.ToString()))["result"]);
+            ContentListResponse list = JsonConvert.DeserializeObject<ContentListResponse>(web.GetWebRequestJSON(url + "/app/project/list.do", "{\"nowPage\":null,\"perPage\":0}"));
+
+            ProjectInfoClass listed = Assert.Single(list.projectList);
+            Assert.Equal(("p1", "RN-01", "연구과제", "kim", "진행"), (listed.PrjId, listed.PrjCode, listed.Title, listed.ManagerId, listed.StatusDesc));
+        }
+
+        [Fact]
+        public void MainApp_UploadsANoteFile_ListsTheNote_ThenDownloadsItsFile()
+        {
+            HttpClass web = LoggedIn();
+            web.GetWebRequestJSON(url + "/app/project/create.do", "{\"id\":\"p1\",\"name\":\"연구과제\"}");
+            string path = Path.Combine(dir, "실험.docx");
+            byte[] bytes = { 0x50, 0x4B, 0x03, 0x04, 0x0D, 0x0A, 0x0D, 0x0A, 0x00, 0xFF };
+            File.WriteAllBytes(path, bytes);
+
+            FormFile file = new FormFile { Name = "실험.docx", ContentType = "application/octet-stream", FilePath = path };
+            string upload = web.GetWebRequestUpload("f1", "N", url + "/app/file/upload.do", new Dictionary<string, FormFile> { { "file", file } });
+            Assert.Equal("S", (string)JObject.Parse(upload)["result"]);
+            web.GetWebRequestJSON(url + "/app/note/create.do", "{\"noteList\":[{\"projectId\":\"p1\",\"id\":\"n1\",\"name\":\"노트\",\"status\":\"S\",\"orgFileId\":\"f1\",\"pdfFileId\":\"\"}]}");
+            NoteInfoClass note = Assert.Single(JsonConvert.DeserializeObject<NoteListResponse>(web.GetWebRequestJSON(url + "/app/note/list.do", "{\"projectId\":\"p1\"}")).noteList);
+            Assert.Equal(("f1", "실험.docx", "kim"), (note.NoteFile, note.OrgFileName, note.registrantId));
+
+            string saved = Path.Combine(dir, note.NoteFile + ".docx");
+            Assert.Equal("success", web.GetWebRequestDownload(url + "/app/file/download.do", new JObject { ["fileId"] = note.NoteFile, ["noteId"] = note.NoteId }.ToString(), saved));
+            Assert.Equal(bytes, File.ReadAllBytes(saved));
         }
 
         static string UpdateCheck(string version, string updateId) =>

@@ -652,7 +652,7 @@ namespace iNotePC_v3
 				// The shared path fetches fresh note info from the server. If no returned note
 				// matches, SelectedNoteInfo keeps its earlier value, and the file name comes from
 				// the earlier selection.
-				result = serverRequest.GetRequestNoteInfo(list, CurrentProjectInfo.PrjId, onLogin: false, out sharedNoteInfoList);
+				result = serverRequest.GetRequestNoteInfo(list, CurrentProjectInfo.PrjId, false, out sharedNoteInfoList);
 				if (result == 1)
 				{
 					for (int i = 0; i < sharedNoteInfoList.Count; i++)

@@ -496,6 +496,16 @@ namespace iNotePC_v3
 
             EditNote(noteInfo.Uid, null);
         }
+        private void NoteDataGrid_KeyDown(object sender, KeyEventArgs e)
+        {
+            NoteDataGrid_KeyPressed(e, isPressed: true);
+        }
+
+        private void NoteDataGrid_KeyUp(object sender, KeyEventArgs e)
+        {
+            NoteDataGrid_KeyPressed(e, isPressed: false);
+        }
+
         // 노트 리스트 키 누를 때
         private void NoteDataGrid_KeyPressed(KeyEventArgs e, bool isPressed)
         {

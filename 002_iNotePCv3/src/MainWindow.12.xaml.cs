@@ -391,7 +391,7 @@ namespace iNotePC_v3
             {
                 // ToArray takes a snapshot, so removing tabs from allTabs inside the loop does not
                 // break the enumeration.
-                foreach (var tab in allTabs.Where(a => a.ProjectId == projectId).ToArray())
+                foreach (var tab in allTabs.Where(a => a.CurrentNoteInfo.PrjId == projectId).ToArray())
                 {
                     if (tab.IsDirty())
                         tab.Save();

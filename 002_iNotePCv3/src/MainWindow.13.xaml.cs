@@ -16,12 +16,10 @@ using log4net;
 using iNotePC_v3.data;
 using iNotePC_v3.util;
 using iNotePC_v3.ctl;
-using iNotePC_v3.sync;
 using System.Windows.Threading;
 using System.Windows.Forms;
 using Screen = System.Windows.Forms.Screen;
 using MessageBox = System.Windows.MessageBox;
-using iNotePC_v3.json;
 using System.Diagnostics.Eventing.Reader;
 
 namespace iNotePC_v3
@@ -986,6 +984,20 @@ namespace iNotePC_v3
 			}
 
 			serverRequest.strUpServerUrl = strUpServerUrl;
+		}
+
+		/// <summary>
+		/// 공용폴더 서버 URL 설정. ServerRequest.strServerUrl 이 요청마다 Settings 에서 읽으므로 따로 둘 값이 없다.
+		/// </summary>
+		public void SetServerURL()
+		{
+		}
+
+		/// <summary>
+		/// 시점인증 서버 URL 설정. ServerRequest.GetRequestTimestamp 가 요청마다 Settings 에서 서버를 고르므로 따로 둘 값이 없다.
+		/// </summary>
+		public void SetTimestampServerURL(string linkType)
+		{
 		}
 
 		/// <summary>

@@ -27,8 +27,6 @@ namespace iNotePC_v3
     public partial class MainWindow : Window
     {
 
-        //Instence Logger<Log4Net>
-        private static readonly log4net.ILog logger = log4net.LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
 
         /// <summary>
         /// Keys are three-digit result codes, and each message begins with its own code in
@@ -258,6 +256,19 @@ namespace iNotePC_v3
                 logger.Error("백업 복구 실행 오류", ex);
                 return;
             }
+        }
+
+        /// <summary>
+        /// 풀어 놓은 백업(tempPath\DB\NoteData.accdb)의 과제, 노트, 파일, 결재 정보를 현재 DB 에 넣는다.
+        /// DataRecovery 는 INSERT 만 하므로 이미 있는 과제(isNoneProject == false)는 불러오지 않는다.
+        /// </summary>
+        private bool loadBackupTaskInfo(string tempPath, bool isNoneProject)
+        {
+            if (!isNoneProject || !db.ConnectionBkDB(tempPath))
+            {
+                return false;
+            }
+            return db.DataRecovery(tempPath);
         }
 
         /// <summary>

@@ -1,8 +1,5 @@
 using iNotePC_v3.data;
 using iNotePC_v3.util;
-using iNotePC_v3.common;
-using iNotePC_v3.signaturepad;
-using iNotePC_v3.tween;
 
 
 using System;

@@ -893,6 +893,15 @@ namespace iNotePC_v3
 
         #endregion 데이터 복구 및 백업
 
+        /// <summary>
+        /// 가져오기 뒤 개인폴더 과제 목록을 DB 에서 다시 읽어 그린다
+        /// </summary>
+        private void LantaliaPersonalNoteTreeTreeviewReDrawOld()
+        {
+            loadPersonalProjectList();
+            SetProjectListView(_viewModel.PersonalProjectList, AppStatus.Person);
+        }
+
         #region 문서 가져오기
         /// <summary>
         /// 문서 가져오기 백업자료 처리

@@ -29,48 +29,6 @@ namespace iNotePC_v3
 {
     public partial class MainWindow : Window
     {
-        private util.DataBaseClass db;       
-        private readonly ServerRequest serverRequest;
-        
-
-        private ProjectInfoClass CurrentProjectInfo;
-        private ProjectInfoClass SelectedProjectInfo;
-        private FileInfoClass SelectedFileInfo;
-        private FileInfoClass ExportPreserveFileInfo;
-        private List<NoteInfoClass> exportNoteList;
-        private List<FileInfoClass> fileList;
-        private int exportNoteCount;
-        private int exportFileCount;
-        private string selectedProjectId;
-        private int selectedProjectIndex;
-
-        public string strStatusCode;
-        public string strErrorCode;
-
-        private OfficeVersionEnum officeVersion = OfficeVersionEnum.NONE;
-        private readonly FileManage fileManage;
-
-        private AppStatus CurFolderStatus { get; set; }
-        private readonly static ILog logger = LogManager.GetLogger(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType);
-        private MainWindowViewModel _viewModel;
-        private ListView ProjectDataGrid { get { return _viewModel.CurProjectDatagrid; } }
-
-        /// <summary>
-        /// Counts the list shown for the current folder: the personal list when CurFolderStatus is
-        /// PERSONAL, the shared list otherwise.
-        /// </summary>
-        private int projectListCount { get {
-                int projcount = 0;
-                if(CurFolderStatus == AppStatus.PERSONAL)
-                {
-                    projcount = _viewModel.PersonalProjectList.Count;
-                }
-                else
-                {
-                    projcount = _viewModel.SharedProjectList.Count;
-                }
-                return projcount;
-            } }
     
 
 
@@ -498,7 +456,8 @@ namespace iNotePC_v3
         {
             try
             {
-                if (obj != null)
+                // The Office stand-in (stubs/Office) is no COM object: only a COM object is released.
+                if (obj != null && Marshal.IsComObject(obj))
                 {
                     GC.Collect();
                     GC.WaitForPendingFinalizers();

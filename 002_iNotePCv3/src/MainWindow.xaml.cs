@@ -361,7 +361,7 @@ namespace iNotePC_v3
             {
                 ContentInfo contentinfo = (ContentInfo)this.ProjectDataGrid.Items[0];
                 this.CurrentProjectInfo = (ProjectInfoClass)contentinfo.ProjectData.Clone();
-                _ = this.GetNoteList(contentinfo.Uid, AppStatus.Person);
+                this.GetNoteList(contentinfo.Uid, AppStatus.Person);
                 this.SetCurrentProjectItem();
                 this.SetMenuButton();
                 this.ClearNoteDetailInfo();

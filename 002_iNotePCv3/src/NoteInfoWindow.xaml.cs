@@ -38,7 +38,7 @@ namespace iNotePC_v3
             this.Close();
         }
 
-        public static void ShowNoteInfoWindow(Window parent, NoteInfoClass SelectedNoteInfo, string prjName, string fileName)
+        public static NoteInfoWindow ShowNoteInfoWindow(Window parent, NoteInfoClass SelectedNoteInfo, string prjName, string fileName)
         {
             NoteInfoWindow noteInfo = new NoteInfoWindow();
             // Owner is needed for the CenterOwner placement set in the XAML.
@@ -46,6 +46,7 @@ namespace iNotePC_v3
             // Data must be set before ShowDialog, which blocks until the dialog closes.
             noteInfo.SetNoteData(SelectedNoteInfo, prjName, fileName);
             noteInfo.ShowDialog();
+            return noteInfo;
         }
 
         

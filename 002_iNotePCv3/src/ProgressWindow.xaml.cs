@@ -74,6 +74,19 @@ namespace iNotePC_v3
             }
         }
 
+        /// <summary>
+        /// Shows the progress window with a message; centerOnOwner picks the plain centring of
+        /// ShowUpdateProgressWindow instead of the offset one of ShowProgressWindow.
+        /// </summary>
+        public static void DrawProgressWindow(Window owner, string message, bool centerOnOwner)
+        {
+            if (centerOnOwner) ShowUpdateProgressWindow(owner); else ShowProgressWindow(owner);
+            lock (dummy)
+            {
+                if (progressWindow != null) progressWindow.txtMessage.Text = message;
+            }
+        }
+
         public static void HideProgressWindow()
         {
             lock (dummy)

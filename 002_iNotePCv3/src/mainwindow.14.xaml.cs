@@ -500,46 +500,32 @@ namespace iNotePC_v3
 
                 Thread _thread = new Thread(() =>
                 {
-                    // Login, user config and inspector config run in order. The first failure
-                    // shows its own error type and stops, so isLogin becomes true only after all
-                    // three succeed.
-                    if (serverRequest.GetRequestLogin(userId, userPw) == (int)EnumTypes.SERVER_SUCCESS)
+                    // Login, then user config and inspector config, which live in the local
+                    // database (no server endpoint holds them). A failed login shows its error
+                    // and stops, so isLogin becomes true only after a successful login.
+                    if (serverRequest.GetRequestLogin(userId, userPw, out userUuid) == (int)EnumTypes.SERVER_SUCCESS)
                     {
-                        if (serverRequest.GetRequestUserConfig() == (int)EnumTypes.SERVER_SUCCESS)
+                        GetUserConfig();
+                        GetInspectorConfig();
+                        isLogin = true;
+
+                        // Content loads before the update check. LoadContentFromServer
+                        // marshals itself onto the UI thread, and CheckUpdateApplication
+                        // starts its own thread.
+                        PageInit();
+
+                        LoadContentFromServer();
+
+                        CheckUpdateApplication();
+
+                        // The user id is saved and MainWindow_Loaded is rerun on the UI
+                        // thread, passing null event args.
+                        Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
                         {
-                            if (serverRequest.GetRequestInspectorConfig() == (int)EnumTypes.SERVER_SUCCESS)
-                            {
-                                isLogin = true;
-
-                                // Content loads before the update check. LoadContentFromServer
-                                // marshals itself onto the UI thread, and CheckUpdateApplication
-                                // starts its own thread.
-                                PageInit();
-
-                                LoadContentFromServer();
-
-                                CheckUpdateApplication();
-
-                                // The user id is saved and MainWindow_Loaded is rerun on the UI
-                                // thread, passing null event args.
-                                Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() =>
-                                {
-                                    Settings.Default["UserId"] = userId;
-                                    Settings.Default.Save();
-                                    MainWindow_Loaded(this, null);
-                                }));
-                            }
-                            else
-                            {
-                                DrawPopupMsg(strErrorCode, strStatusCode, (int)EnumTypes.ERROR_INSPECTOR_CONFIG, null);
-                                return;
-                            }
-                        }
-                        else
-                        {
-                            DrawPopupMsg(strErrorCode, strStatusCode, (int)EnumTypes.ERROR_USER_CONFIG, null);
-                            return;
-                        }
+                            Settings.Default["UserId"] = userId;
+                            Settings.Default.Save();
+                            MainWindow_Loaded(this, null);
+                        }));
                     }
                     else
                     {
@@ -555,6 +541,24 @@ namespace iNotePC_v3
             catch (Exception ex)
             {
                 logger.Error("error on ProcessLogin ", ex);
+            }
+        }
+
+        // 로그인 직후 공용폴더 화면을 비우고 과제 목록을 서버에서 받는다 (작업 스레드에서 불림)
+        private void PageInit()
+        {
+            Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
+            {
+                ClearContentListView(AppStatus.Shared);
+                ClearNoteListView(AppStatus.Shared);
+                ClearNoteDetailInfo();
+            }));
+
+            _viewModel.SharedProjectList.Clear();
+            int iResult = requestServerContentList();
+            if (iResult != 1)
+            {
+                Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() => DrawPopupMsg(strErrorCode, strStatusCode, iResult)));
             }
         }
 

@@ -8,10 +8,11 @@ using System.Windows.Controls;
 using System.Security.Cryptography;
 using System.Xml.Serialization;
 using System.Runtime.InteropServices;
-using AxOfficeViewer;
 using System.Security.Policy;
 using static System.Windows.Forms.VisualStyles.VisualStyleElement.TrackBar;
 using System.Windows.Automation.Peers;
+using iNotePC_v3.util;
+using iNotePC_v3.data;
 
 namespace iNotePC_v3
 {
@@ -23,6 +24,15 @@ namespace iNotePC_v3
         public InspectSettingWindow()
         {
             InitializeComponent();
+        }
+
+        // Owner may be another dialog (InspectWindow), so the main window is passed in.
+        private MainWindow mainWindow;
+
+        public InspectSettingWindow(MainWindow mainWindow, InspectorInfoClass inspectinfo) : this()
+        {
+            this.mainWindow = mainWindow;
+            SetInspectInfo(inspectinfo, null);
         }
 
         protected override void OnSourceInitialized(EventArgs e)
@@ -38,7 +48,7 @@ namespace iNotePC_v3
         /// Call this before showing the window. strPassword becomes the stored password that Save
         /// compares against, and strFileId is kept unless a new image is picked.
         /// </summary>
-        public void SetInspectInfo(StructInspectorInfo inspectinfo, string fileName)
+        public void SetInspectInfo(InspectorInfoClass inspectinfo, string fileName)
         {
             strPassword = inspectinfo.Password;
             strFileName = fileName;
@@ -62,7 +72,7 @@ namespace iNotePC_v3
 
         private void btnSave_Click(object sender, RoutedEventArgs e)
         {
-            MainWindow mw = (MainWindow)Owner;
+            MainWindow mw = mainWindow;
 
             // The path depends on curpass. If it matches the stored password and any of the three
             // change boxes has text, the password changes. Otherwise the image and passBox1 are
@@ -93,7 +103,7 @@ namespace iNotePC_v3
                         // Each newly picked image gets a fresh GUID id. The old id is simply
                         // replaced here.
                         strFileId = Guid.NewGuid().ToString();
-                        StructFileInfo attFileInfo = new StructFileInfo(strFileId, "");
+                        FileInfoClass attFileInfo = new FileInfoClass(strFileId, "");
                         attFileInfo.ContentType = Path.GetExtension(filePath);
                         attFileInfo.Name = Path.GetFileName(filePath);
                         attFileInfo.Path = filePath;
@@ -127,7 +137,7 @@ namespace iNotePC_v3
                 if (!string.IsNullOrWhiteSpace(filePath))
                 {
                     strFileId = Guid.NewGuid().ToString();
-                    StructFileInfo attFileInfo = new StructFileInfo(strFileId, "");
+                    FileInfoClass attFileInfo = new FileInfoClass(strFileId, "");
                     attFileInfo.ContentType = Path.GetExtension(filePath);
                     attFileInfo.Name = Path.GetFileName(filePath);
                     attFileInfo.Path = filePath;
@@ -182,7 +192,7 @@ namespace iNotePC_v3
         /// </summary>
         private void btnInit_Click(object sender, RoutedEventArgs e)
         {
-            MainWindow mw = (MainWindow)Owner;
+            MainWindow mw = mainWindow;
 
             textBox2.Text = "";
             mw.DeleteFile(this.strFileId);
@@ -202,7 +212,7 @@ namespace iNotePC_v3
         private void btnReset_Click(object sender, RoutedEventArgs e)
         {
             textBox2.Text = "";
-            MainWindow mw = (MainWindow)Owner;
+            MainWindow mw = mainWindow;
             mw.DeleteFile(strFileId);
             mw.InitInspectFileInfo();
             mw.SetInspector(strPassword, "");

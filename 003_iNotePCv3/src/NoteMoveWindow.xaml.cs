@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
+using iNotePC_v3.util;
+using iNotePC_v3.data;
 
 namespace iNotePC_v3
 {
@@ -11,8 +13,8 @@ namespace iNotePC_v3
     /// </summary>
     public partial class NoteMoveWindow : Window
     {
-        List<StructProjectInfo> listPerson;
-        List<StructProjectInfo> listShared;
+        List<ProjectInfoClass> listPerson;
+        List<ProjectInfoClass> listShared;
         string noteid;
         string prjid;
         int selectedPersonIndex;
@@ -29,6 +31,18 @@ namespace iNotePC_v3
             comboBoxShared.SelectedIndex = 0;
         }
 
+        public NoteMoveWindow(NoteCopyDirection direction, string noteid, string prjid) : this()
+        {
+            this.noteid = noteid;
+            this.prjid = prjid;
+            this.iType = (direction == NoteCopyDirection.PersonalMoveToShared) ? 0 : 1;
+        }
+
+        public void SetComboBox(List<ProjectInfoClass> listPerson, List<ProjectInfoClass> listShared)
+        {
+            SetComboBox(ref listPerson, ref listShared, noteid, prjid, iType);
+        }
+
         protected override void OnSourceInitialized(EventArgs e)
         {
             IconHelper.RemoveIcon(this);
@@ -40,8 +54,8 @@ namespace iNotePC_v3
         /// above 0 maps to entry i-1 of the offered list. The lists are stored by reference and are
         /// not copied.
         /// </summary>
-        public void SetComboBox(ref List<StructProjectInfo> listPerson,
-                                ref List<StructProjectInfo> listShared,
+        public void SetComboBox(ref List<ProjectInfoClass> listPerson,
+                                ref List<ProjectInfoClass> listShared,
                                 string noteid, string prjid, int type)
         {
             InitializeComponent();
@@ -110,19 +124,19 @@ namespace iNotePC_v3
 
             if (this.iType == 0)    // 노트항목이 공유노트일 때, 그 노트를 개인노트로 이동
             {
-                // The value is the PrjId of the chosen project. The last argument to MoveNote is 0
-                // here and 1 in the other branch; otherwise both branches do the same.
+                // The value is the PrjId of the chosen project. MoveNote takes the direction from the
+                // current folder, so both branches do the same.
                 ComboBoxItem dataShared = (ComboBoxItem)comboBoxShared.Items[selectedSharedIndex];
 
                 MainWindow w = (MainWindow)Owner;
-                w.MoveNote(this, dataShared.value, this.noteid, 0);
+                w.MoveNote(this, dataShared.value, this.noteid);
             }
             else    // 노트항목이 개인노트일 때, 그 노트를 공유노트로 이동
             {
                 ComboBoxItem dataShared = (ComboBoxItem)comboBoxShared.Items[selectedSharedIndex];
 
                 MainWindow w = (MainWindow)Owner;
-                w.MoveNote(this, dataShared.value, this.noteid, 1);
+                w.MoveNote(this, dataShared.value, this.noteid);
             }
             this.Close();
         }

@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using iNotePC_v3.util;
 
 namespace iNotePC_v3
 {

@@ -1,6 +1,8 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using iNotePC_v3.util;
+using iNotePC_v3.data;
 
 namespace iNotePC_v3
 {
@@ -19,7 +21,7 @@ namespace iNotePC_v3
         {
             IconHelper.RemoveIcon(this);
         }
-        public void SetProjectData(StructProjectInfo projectinfo,string prjId)
+        public void SetProjectData(ProjectInfoClass projectinfo,string prjId)
         {
             this.prjId = prjId;
             textBox1.Text = projectinfo.Title;
@@ -73,7 +75,7 @@ namespace iNotePC_v3
             }
             // Builds a fresh record keyed by the stored project id, so every field must be copied
             // from the form below.
-            StructProjectInfo projectinfo = new StructProjectInfo(prjId);
+            ProjectInfoClass projectinfo = new ProjectInfoClass(prjId);
             projectinfo.Title = textBox1.Text;
             projectinfo.Description = textBox2.Text;
             projectinfo.PrjCode = textBox3.Text;

@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using iNotePC_v3.util;
 
 namespace iNotePC_v3
 {
@@ -21,6 +22,14 @@ namespace iNotePC_v3
         {
             Title = title;
             textBlock1.Text = txtData;
+        }
+
+        public static void DrawResultMsgWindow(Window owner, string title, string message)
+        {
+            ResultMsgWindow window = new ResultMsgWindow();
+            window.Owner = owner;
+            window.SetData(title, message);
+            window.ShowDialog();
         }
 
         /// <summary>

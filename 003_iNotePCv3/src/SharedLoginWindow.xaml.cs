@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using iNotePC_v3.util;
 
 namespace iNotePC_v3
 {
@@ -10,6 +11,27 @@ namespace iNotePC_v3
     /// </summary>
     public partial class SharedLoginWindow : Window
     {
+        // 지정되면 로그인 요청을 owner.ProcessLogin 대신 호출자에게 넘긴다 (로그인 시도 여부, ID, 비밀번호).
+        private Action<bool, string, string> loginCallback;
+
+        public static void ShowLoginDialog(Window owner, string userId, Action<bool, string, string> callback = null)
+        {
+            SharedLoginWindow window = new SharedLoginWindow();
+            window.Owner = owner;
+            window.loginCallback = callback;
+            window.SetData(userId);
+            window.ShowDialog();
+        }
+
+        private bool LoginByCallback()
+        {
+            if (loginCallback == null) return false;
+            string id = textID.Text, pw = password.Password;
+            Close();
+            loginCallback(true, id, pw);
+            return true;
+        }
+
         public SharedLoginWindow()
         {
             InitializeComponent();
@@ -53,6 +75,7 @@ namespace iNotePC_v3
             }
 
             // 로그인 시도 및 결과 처리
+            if (LoginByCallback()) return;
             MainWindow owner = (MainWindow)Owner;
             // The window stays open; the owner gets this window and decides whether to close it
             // after the login result.
@@ -63,6 +86,7 @@ namespace iNotePC_v3
 
         private void btnCancel_Click(object sender, RoutedEventArgs e)
         {
+            loginCallback?.Invoke(false, null, null);
             this.Close();
         }
 
@@ -84,6 +108,7 @@ namespace iNotePC_v3
                         return;
                     }
                     // 로그인 시도 및 결과 처리
+                    if (LoginByCallback()) return;
                     MainWindow owner = (MainWindow)Owner;
                     // The owner must be a MainWindow, or this cast throws.
                     owner.ProcessLogin(this, textID.Text, password.Password);

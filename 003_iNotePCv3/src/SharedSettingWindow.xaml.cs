@@ -3,6 +3,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Text.RegularExpressions;
 using iNotePC_v3.Properties;
+using iNotePC_v3.util;
 
 namespace iNotePC_v3
 {

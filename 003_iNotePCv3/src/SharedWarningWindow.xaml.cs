@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using iNotePC_v3.util;
 
 namespace iNotePC_v3
 {
@@ -11,6 +12,13 @@ namespace iNotePC_v3
         public SharedWarningWindow()
         {
             InitializeComponent();
+        }
+
+        public static void ShowPopupDialog(Window owner)
+        {
+            SharedWarningWindow window = new SharedWarningWindow();
+            window.Owner = owner;
+            window.ShowDialog();
         }
 
         protected override void OnSourceInitialized(System.EventArgs e)

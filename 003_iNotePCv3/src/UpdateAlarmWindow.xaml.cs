@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
+using iNotePC_v3.util;
 
 namespace iNotePC_v3
 {

@@ -1,0 +1,38 @@
+using System;
+using System.Windows;
+using iNotePC_v3.util;
+
+namespace iNotePC_v3
+{
+    /// <summary>
+    /// ConfirmRestoreWindow.xaml에 대한 상호 작용 논리
+    /// 복구 완료 확인: 예를 누르면 복구에 쓴 백업 파일을 지운다.
+    /// </summary>
+    public partial class ConfirmRestoreWindow : Window
+    {
+        private readonly string path;
+
+        public ConfirmRestoreWindow(MainWindow owner, string path)
+        {
+            InitializeComponent();
+            Owner = owner;
+            this.path = path;
+        }
+
+        protected override void OnSourceInitialized(EventArgs e)
+        {
+            IconHelper.RemoveIcon(this);
+        }
+
+        private void btnOk_Click(object sender, RoutedEventArgs e)
+        {
+            new FileManage().FileDelete(path);
+            DialogResult = true;
+        }
+
+        private void btnCancel_Click(object sender, RoutedEventArgs e)
+        {
+            DialogResult = false;
+        }
+    }
+}

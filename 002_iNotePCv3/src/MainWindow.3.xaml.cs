@@ -404,6 +404,7 @@ namespace iNotePC_v3
                 // The inspect file info is refreshed after the window is built but before it is
                 // shown, so the dialog sees current data.
                 GetInspectFileInfo();
+                isw.SetInspectInfo(CurrentInspectorInfo, InspectFileInfo.Name);
                 isw.ShowDialog();
             }
             // 인증서 정보

@@ -63,13 +63,11 @@ namespace iNotePC_v3.data
         FAIL = 2,
     }
 
-    // SERVER_SUCCESS 는 ServerRequest 의 성공(1). ERROR_* 는 DrawPopupMsg 의 msgType 으로, 서버 오류 코드 메시지(2)를 보인다
+    // SERVER_SUCCESS 는 ServerRequest 의 성공(1). ERROR_LOGIN 은 DrawPopupMsg 의 msgType 으로, 서버 오류 코드 메시지(2)를 보인다
     public enum EnumTypes
     {
         SERVER_SUCCESS = 1,
         ERROR_LOGIN = 2,
-        ERROR_USER_CONFIG = 2,
-        ERROR_INSPECTOR_CONFIG = 2,
     }
 
     // ProjectLockWarningWindow.SetData 의 type: 1 은 과제 잠금, 그 외는 노트 잠금 문구

@@ -6,12 +6,10 @@ namespace iNotePC_v3
 {
     /// <summary>
     /// CheckMetroDialogWindow.xaml에 대한 상호 작용 논리
-    /// 버튼 하나짜리 알림창. onClose는 버튼을 누른 뒤 불린다 (null이면 없음).
+    /// 버튼 하나짜리 알림창 (마지막 인자는 쓰지 않는다: 호출하는 곳은 모두 null)
     /// </summary>
     public partial class CheckMetroDialogWindow : Window
     {
-        private readonly Action onClose;
-
         public CheckMetroDialogWindow(Window owner, string title, string message, string buttonText, Action onClose)
         {
             InitializeComponent();
@@ -19,7 +17,6 @@ namespace iNotePC_v3
             Title = title;
             textBlock1.Text = message;
             btnOk.Content = buttonText;
-            this.onClose = onClose;
         }
 
         protected override void OnSourceInitialized(EventArgs e)
@@ -30,7 +27,6 @@ namespace iNotePC_v3
         private void btnOk_Click(object sender, RoutedEventArgs e)
         {
             Close();
-            onClose?.Invoke();
         }
     }
 }

@@ -57,13 +57,13 @@ namespace iNotePC_v3
                     // The direction is compared by its enum member name, so renaming a member
                     // silently drops these texts. Other directions keep the window's default title
                     // and labels.
-                    if (noteCopyDirection.ToString() == "PersonToShared")
+                    if (noteCopyDirection.ToString() == "PersonalToShared")
                     {
                         nextWindow.Title = "공용폴더에 올리기";
                         nextWindow.textBlock1.Text = "선택한 연구노트를 공용폴더로 올립니다. 과제를 선택하세요.";
                         nextWindow.btnCopy.Content = "올리기";
                     }
-                    else if (noteCopyDirection.ToString() == "SharedToPerson")
+                    else if (noteCopyDirection.ToString() == "SharedToPersonal")
                     {
                         nextWindow.Title = "개인폴더에 내려받기";
                         nextWindow.textBlock1.Text = "선택한 연구노트를 개인폴더로 내려받습니다. 과제를 선택하세요.";

@@ -753,12 +753,12 @@ namespace iNotePC_v3
                     bool procResult = false;
 
                     // zip 파일 생성
-                    procResult = this.fileManage.zip_directory(outputPath, Path.Combine(CommonPathDefine.strAppPath, "Data"), Path.GetFileName(fileName));
+                    procResult = this.fileManage.zip_directory(outputPath, CommonPathDefine.strBackupPath, Path.GetFileName(fileName));
 
                     if (procResult)
                     {
                         logger.Debug("============ File compress Ended ============");
-                        logger.Debug("source path => " + Path.Combine(CommonPathDefine.strAppPath, "Data"));
+                        logger.Debug("source path => " + CommonPathDefine.strBackupPath);
                         logger.Debug("target file => " + fileName);
                     }
 

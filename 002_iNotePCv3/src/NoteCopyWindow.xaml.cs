@@ -57,7 +57,7 @@ namespace iNotePC_v3
             itemsShared = new List<ComboBoxItem>();
 
             // 개인폴더로 복사할 경우
-            if (noteCopyDirection == NoteCopyDirection.SharedToPerson)
+            if (noteCopyDirection == NoteCopyDirection.SharedToPersonal)
             {
                 // 개인폴더 콤보박스 리스트 다중에서 개인폴더 선택 시 표시될 객체/문자열 설정
                 itemsPerson.Add(new ComboBoxItem() { name = "개인폴더", value = "0" });
@@ -112,7 +112,7 @@ namespace iNotePC_v3
             ComboBoxItem cbi = (ComboBoxItem)comboBoxShared.Items[selectedSharedIndex];
             // The direction is passed as a number: 0 for SharedToPerson, 1 for any other
             // direction.
-            mw.CopyNote(this, cbi.value, noteid, currentNoteCopyDirection == NoteCopyDirection.SharedToPerson ? 0 : 1);
+            mw.CopyNote(this, cbi.value, noteid, currentNoteCopyDirection == NoteCopyDirection.SharedToPersonal ? 0 : 1);
             this.Close();
         }
 

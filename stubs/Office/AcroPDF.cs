@@ -33,14 +33,11 @@ namespace AxAcroPDFLib
 
         private class Document : AcroPDFLib.IAcroAXDocShim
         {
-            private bool showToolbar = true;
-            private string pageMode, view, layoutMode;
-
             public string src { get; set; }
-            public void setShowToolbar(bool On) => showToolbar = On;
-            public void setPageMode(string pageMode) => this.pageMode = pageMode;
-            public void setView(string viewMode) => view = viewMode;
-            public void setLayoutMode(string layoutMode) => this.layoutMode = layoutMode;
+            public void setShowToolbar(bool On) { }
+            public void setPageMode(string pageMode) { }
+            public void setView(string viewMode) { }
+            public void setLayoutMode(string layoutMode) { }
         }
     }
 }

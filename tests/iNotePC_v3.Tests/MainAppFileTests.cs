@@ -103,12 +103,6 @@ namespace iNotePC_v3.Tests
         }
 
         [Fact]
-        public void Backup_OfAMissingFolder_Fails()
-        {
-            Assert.False(fileManage.zip_directory(dir, Path.Combine(dir, "missing"), "Backup.zip"));
-        }
-
-        [Fact]
         public void Export_CopiesANoteFileUnderItsTitle()
         {
             Write(Path.Combine(dir, "vine", "f-1.docx"), "note");

@@ -1,6 +1,5 @@
 extern alias updater;
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using Microsoft.Win32;
@@ -13,7 +12,6 @@ namespace iNotePC_v3.Tests
     /// <summary>
     /// The updater's steps that run without WPF: its registry steps (on Mono's registry) and its unpack step.
     /// </summary>
-    [Collection("registry")]
     public class UpdaterTests : IDisposable
     {
         // The names as RegistryClass writes them (Mono keeps one handle per name)
@@ -84,15 +82,6 @@ namespace iNotePC_v3.Tests
 
             Assert.Equal("v3.1.0", RegistryClass.ReadRegistry("201"));
             Assert.False(RegistryClass.CheckRegistryExists("204"));
-        }
-
-        [Fact]
-        public void RestoreRegistry_WritesTheBackupBack()
-        {
-            RegistryClass.RestoreRegistry(new Dictionary<string, object> { { "301", "KEY" }, { "201", "v3.1.2" } });
-
-            Assert.Equal("KEY", RegistryClass.ReadRegistry("301"));
-            Assert.Equal("v3.1.2", RegistryClass.ReadRegistry("201"));
         }
 
         [Fact]

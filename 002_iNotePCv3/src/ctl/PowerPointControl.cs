@@ -5,8 +5,11 @@ using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 
+using Microsoft.Office.Interop.PowerPoint;
 using log4net;
 using System.Reflection;
+using Microsoft.Win32;
+using System.Reflection.Emit;
 
 namespace iNotePC_v3.ctl
 {

@@ -1,5 +1,6 @@
 using iNotePC_v3;
 using log4net;
+using Microsoft.Office.Interop.Word;
 using System;
 using System.Diagnostics;
 using System.Linq;

@@ -28,7 +28,6 @@ namespace iNotePC_v3.data
         PersonalMoveToShared,
         SharedMoveToPersonal,
         InterPersonFolder,
-        SharedToPerson = SharedToPersonal,
     }
 
     // 점검 요청, 점검 요청 취소

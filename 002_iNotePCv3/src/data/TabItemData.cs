@@ -1,9 +1,13 @@
 using System.Security.Cryptography;
+using System.Security.Policy;
+using System.Web.UI.WebControls;
 
 using iNotePC_v3.ctl;
 
 using log4net;
 
+using Microsoft.Office.Core;
+using Microsoft.Win32;
 using System.ComponentModel;
 
 namespace iNotePC_v3.data

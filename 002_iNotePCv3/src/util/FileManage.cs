@@ -297,6 +297,12 @@ namespace iNotePC_v3.util
             {
                 MakeDirectory(tempPath);
                 ZipClass.ExtractZIPFile(zipPath, tempPath);
+                // An archive without the database is no backup: current data stays.
+                if (!File.Exists(Path.Combine(tempPath, "DB", "NoteData.accdb")))
+                {
+                    return;
+                }
+
 
                 DeleteDirectoryIfExists(CommonPathDefine.strDataPath);
                 DeleteDirectoryIfExists(CommonPathDefine.strVinePath);

@@ -53,7 +53,8 @@ namespace iNotePC_v3.data
         Ok,
         Expired,
         Abnormal,
-        InfoIsNone,
+        // SecurityCompareDate 는 정보 없음을 Initial 로 돌려준다
+        InfoIsNone = Initial,
     }
 
     // ServerRequest 의 결과: 1 성공, 2 서버 오류 코드(F)

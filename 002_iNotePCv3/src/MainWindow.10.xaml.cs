@@ -29,17 +29,17 @@ namespace iNotePC_v3
 			int currentIndex = -1;
 			for (int i = 0; i < noteGrid.Items.Count; i++)
 			{
-				DataGridRow dataGridRow = noteGrid.ItemContainerGenerator.ContainerFromIndex(i) as DataGridRow;
+				ListViewItem dataGridRow = noteGrid.ItemContainerGenerator.ContainerFromIndex(i) as ListViewItem;
 				// A row not yet realized has no container. After UpdateLayout the row is fetched
 				// again but is not painted in this pass.
 				if (dataGridRow == null)
 				{
 					noteGrid.UpdateLayout();
-					dataGridRow = (noteGrid.ItemContainerGenerator.ContainerFromIndex(i) as DataGridRow);
+					dataGridRow = (noteGrid.ItemContainerGenerator.ContainerFromIndex(i) as ListViewItem);
 				}
 				else
 				{
-					NoteInfo noteInfo = (NoteInfo)dataGridRow.Item;
+					NoteInfo noteInfo = (NoteInfo)dataGridRow.Content;
 					bool isCurrentNote = CurrentNoteInfo.NoteId == noteInfo.Uid;
 					bool isOpened = (from a in allTabs
 						where a.CurrentNoteInfo.NoteId == noteInfo.Uid

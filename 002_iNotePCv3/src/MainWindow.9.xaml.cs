@@ -835,7 +835,7 @@ namespace iNotePC_v3
                 if (selecetedIndex != -1)
                 {
                     // 해당 Container Generator
-                    var item = ProjectDataGrid.ItemContainerGenerator.ContainerFromIndex(selecetedIndex) as DataGridRow;
+                    var item = ProjectDataGrid.ItemContainerGenerator.ContainerFromIndex(selecetedIndex) as ListViewItem;
                     // A row that is out of view may have no container yet. Updating the layout and
                     // scrolling the item into view create it before the second lookup. If it is
                     // still null, only SelectedIndex is set.
@@ -843,13 +843,13 @@ namespace iNotePC_v3
                     {
                         ProjectDataGrid.UpdateLayout();
                         ProjectDataGrid.ScrollIntoView(ProjectDataGrid.Items[selecetedIndex]);
-                        item = ProjectDataGrid.ItemContainerGenerator.ContainerFromIndex(selecetedIndex) as DataGridRow;
+                        item = ProjectDataGrid.ItemContainerGenerator.ContainerFromIndex(selecetedIndex) as ListViewItem;
                     }
                     if (item != null)
                     {
                         item.Background = new SolidColorBrush(Color.FromArgb(0xFF, 0x00, 0x78, 0xD7));
                         item.Foreground = new SolidColorBrush(Colors.White);
-                        (item.Item as ContentInfo).ImageSrc = @"/Image/icon_project_open.png";
+                        (item.Content as ContentInfo).ImageSrc = @"/Image/icon_project_open.png";
                         ProjectDataGrid.UpdateLayout();
                         ProjectDataGrid.ScrollIntoView(ProjectDataGrid.Items[selecetedIndex]);
                     }

@@ -1,6 +1,6 @@
 // Stand-in for Adobe Reader's PDF ActiveX control (the PDF viewer of the note tabs: AcroPDFLib, and the AxAcroPDFLib
 // wrapper that aximp makes of it): only the members i-Note PC calls. A plain WinForms control, so that it can be made
-// and hosted without the ActiveX; it keeps the file and view settings it is given and draws nothing.
+// and hosted without the ActiveX; it keeps the file it is given and draws nothing.
 using System.ComponentModel;
 using System.Windows.Forms;
 

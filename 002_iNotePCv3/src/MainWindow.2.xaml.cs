@@ -755,7 +755,7 @@ namespace iNotePC_v3
 
                     if (sharedNoteInfoList.Count > 0)
                     {
-                        for (int i = 0; i < sharedNoteInfoList.Count; i++)
+                        for (int i = 0; i < SharedNoteDataGrid.Items.Count; i++)
                         {
                             data.NoteInfo noteInfo = SharedNoteDataGrid.Items[i] as data.NoteInfo;
 

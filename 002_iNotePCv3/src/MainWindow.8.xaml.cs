@@ -823,7 +823,7 @@ namespace iNotePC_v3
                 window.Close();
 
                 // 모든 탭을 닫는 부분
-                this.CloseOfficeDocument();
+                this.CloseAllTab();
                 this.SetWindowTitle(null);
                 this.CurrentNoteInfo.InitInfo();
                 this.SetMenuButton();
@@ -844,12 +844,12 @@ namespace iNotePC_v3
                     {
                         ProgressWindow.HideProgressWindow();
 
-                        // These run on the UI thread whether or not the import succeeded. Local
-                        // files listed for the current project are deleted first, then the file
-                        // lists are rebuilt from the imported data.
-                        this.DeleteFileList(CurrentProjectInfo.PrjId);
+                        // These run on the UI thread whether or not the import succeeded. The
+                        // current project's file list gets a row for each restored note file that
+                        // has none, and the personal tree is redrawn from the restored data.
                         this.db.RecoverFileList(CurrentProjectInfo.PrjId);
                         this.db.RecoverShareFileList(CurrentProjectInfo.PrjId);
+                        this.LantaliaPersonalNoteTreeTreeviewReDrawOld();
 
                         if (this.fileManage.useMessageBox)
                         {

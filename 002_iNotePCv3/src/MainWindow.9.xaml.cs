@@ -387,7 +387,7 @@ namespace iNotePC_v3
                         // did not.
                         string outputPath = Path.Combine(path, "(" + SelectedProjectInfo.PrjCode + ")" + SelectedProjectInfo.Title);
                         fileManage.MakeDirectory(outputPath);
-                        returnCode = serverRequest.GetRequestExportContent(projectId, Path.Combine(outputPath, "(" + SelectedProjectInfo.PrjCode + ")" + SelectedProjectInfo.Title + ".zip"), ref isResult, out string errorMsg, ServerRequest.ExportRangeEnum.None);
+                        returnCode = serverRequest.GetRequestExportContent(projectId, Path.Combine(outputPath, "(" + SelectedProjectInfo.PrjCode + ")" + SelectedProjectInfo.Title + ".zip"), ref isResult, out string errorMsg, includeNoteFile ? (includePreserveFile ? ServerRequest.ExportRangeEnum.Entire : ServerRequest.ExportRangeEnum.NoteOnly) : (includePreserveFile ? ServerRequest.ExportRangeEnum.PreserveFileOnly : ServerRequest.ExportRangeEnum.None));
                         if (returnCode == 1)
                         {
                             if (isResult)
@@ -675,12 +675,12 @@ namespace iNotePC_v3
             {
                 if (CurFolderStatus == AppStatus.PERSONAL)
                 {
-                    // Personal project data comes from the list row at selectedProjectIndex, so
-                    // that index must match selectedProjectId. Shared project data is fetched from
-                    // the server, and a return code other than 1 shows an error and opens no
-                    // window.
-                    ContentInfo item = this.ProjectDataGrid.Items[selectedProjectIndex] as ContentInfo;
-                    this.SelectedProjectInfo = item.ProjectData;
+                    // Personal project data is read from the local database into a new object, so
+                    // that later fills of SelectedProjectInfo leave the list rows alone. Shared
+                    // project data is fetched from the server, and a return code other than 1
+                    // shows an error and opens no window.
+                    this.SelectedProjectInfo = new ProjectInfoClass();
+                    db.SelectProjectInfo(ref SelectedProjectInfo, selectedProjectId);
                 }
                 else
                 {
@@ -705,8 +705,8 @@ namespace iNotePC_v3
             {
                 if (CurFolderStatus == AppStatus.PERSONAL)
                 {
-                    ContentInfo item = this.ProjectDataGrid.Items[selectedProjectIndex] as ContentInfo;
-                    this.SelectedProjectInfo = item.ProjectData;
+                    this.SelectedProjectInfo = new ProjectInfoClass();
+                    db.SelectProjectInfo(ref SelectedProjectInfo, selectedProjectId);
                 }
                 else
                 {

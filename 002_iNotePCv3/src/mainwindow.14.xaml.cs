@@ -182,6 +182,7 @@ namespace iNotePC_v3
                             if (!String.IsNullOrWhiteSpace(AppData.appNextVersion))
                             {
                                 UpdateAlarmWindow updateAlarmWindow = new UpdateAlarmWindow();
+                                updateAlarmWindow.SetData(AppData.appNextVersion);
                                 updateAlarmWindow.Owner = this;
                                 updateAlarmWindow.ShowDialog();
                             }
@@ -529,6 +530,7 @@ namespace iNotePC_v3
                     }
                     else
                     {
+                        Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() => ProgressWindow.HideProgressWindow()));
                         DrawPopupMsg(strErrorCode, strStatusCode, (int)EnumTypes.ERROR_LOGIN, null);
                         return;
                     }

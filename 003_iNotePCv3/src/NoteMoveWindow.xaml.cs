@@ -99,6 +99,13 @@ namespace iNotePC_v3
                 }
             }
 
+            // 같은 폴더의 다른 과제로 이동: SelectionChanged 가 1 은 개인 과제, 2 는 공유 과제를 보인다
+            itemsPerson.Add(new ComboBoxItem() { name = "개인폴더", value = "1" });
+            if (type != 0)
+            {
+                itemsPerson.Add(new ComboBoxItem() { name = "공용폴더", value = "2" });
+            }
+
             if(this.listShared.Count > 0)
             {
                 comboBoxShared.IsEnabled = true;
@@ -122,20 +129,22 @@ namespace iNotePC_v3
                 return;
             }
 
-            if (this.iType == 0)    // 노트항목이 공유노트일 때, 그 노트를 개인노트로 이동
+            // The value is the PrjId of the chosen project. The note's own folder (index 1 for a
+            // personal note, 2 for a shared one) moves it to another project of that folder;
+            // otherwise MoveNote moves it to the other folder, taking the direction from the
+            // current folder.
+            ComboBoxItem dataShared = (ComboBoxItem)comboBoxShared.Items[selectedSharedIndex];
+            MainWindow w = (MainWindow)Owner;
+            if (this.iType == 0 && selectedPersonIndex == 1)    // 개인노트를 다른 개인 과제로 이동
             {
-                // The value is the PrjId of the chosen project. MoveNote takes the direction from the
-                // current folder, so both branches do the same.
-                ComboBoxItem dataShared = (ComboBoxItem)comboBoxShared.Items[selectedSharedIndex];
-
-                MainWindow w = (MainWindow)Owner;
-                w.MoveNote(this, dataShared.value, this.noteid);
+                w.MoveToInterPersonFolder(dataShared.value);
             }
-            else    // 노트항목이 개인노트일 때, 그 노트를 공유노트로 이동
+            else if (this.iType != 0 && selectedPersonIndex == 2)    // 공유노트를 다른 공유 과제로 이동
             {
-                ComboBoxItem dataShared = (ComboBoxItem)comboBoxShared.Items[selectedSharedIndex];
-
-                MainWindow w = (MainWindow)Owner;
+                w.MoveToInterSharedFolder(dataShared.value);
+            }
+            else    // 다른 폴더로 이동
+            {
                 w.MoveNote(this, dataShared.value, this.noteid);
             }
             this.Close();

@@ -95,7 +95,7 @@ namespace iNotePC_v3.Tests
             Assert.Equal("S", (string)JObject.Parse(upload)["result"]);
             web.GetWebRequestJSON(url + "/app/note/create.do", "{\"noteList\":[{\"projectId\":\"p1\",\"id\":\"n1\",\"name\":\"노트\",\"status\":\"S\",\"orgFileId\":\"f1\",\"pdfFileId\":\"\"}]}");
             NoteInfoClass note = Assert.Single(JsonConvert.DeserializeObject<NoteListResponse>(web.GetWebRequestJSON(url + "/app/note/list.do", "{\"projectId\":\"p1\"}")).noteList);
-            Assert.Equal(("f1", "실험.docx", "kim"), (note.NoteFile, note.OrgFileName, note.registrantId));
+            Assert.Equal(("f1", "실험.docx", "kim", "", null), (note.NoteFile, note.OrgFileName, note.registrantId, note.Status2, note.PreserveFile));
 
             string saved = Path.Combine(dir, note.NoteFile + ".docx");
             Assert.Equal("success", web.GetWebRequestDownload(url + "/app/file/download.do", new JObject { ["fileId"] = note.NoteFile, ["noteId"] = note.NoteId }.ToString(), saved));

@@ -54,7 +54,7 @@ namespace iNotePC_v3.Properties
         public string AppName { get { return (string)this["AppName"]; } set { this["AppName"] = value; } }
         [UserScopedSetting, DefaultSettingValue("v3.1")]
         public string Version { get { return (string)this["Version"]; } set { this["Version"] = value; } }
-        [UserScopedSetting, DefaultSettingValue("")]
+        [UserScopedSetting, DefaultSettingValue("20260801")]
         public string VersionDate { get { return (string)this["VersionDate"]; } set { this["VersionDate"] = value; } }
         [UserScopedSetting, DefaultSettingValue("")]
         public string Copyright { get { return (string)this["Copyright"]; } set { this["Copyright"] = value; } }

@@ -1,3 +1,4 @@
+using System.Runtime.Serialization;
 using Newtonsoft.Json;
 
 namespace iNotePC_v3.data
@@ -27,7 +28,7 @@ namespace iNotePC_v3.data
         [JsonProperty("modDate")]
         public string NoteModyDate { get; set; }
         public string Status { get; set; }
-        // 공유 노트의 잠금 상태
+        // 공유 노트의 잠금 상태 (서버의 lockFlag Y 는 과제처럼 "L", N 은 "")
         [JsonProperty("lockFlag")]
         public string Status2 { get; set; }
 
@@ -93,6 +94,14 @@ namespace iNotePC_v3.data
             ModyName = NoteCretDate = NoteModyDate = Status = Status2 = PreserveFile = OrgFileName = PdfFileName = string.Empty;
             ModifierId = Inspector = LockerId = LockerName = RegDate = registrantId = managerId = string.Empty;
             Version = 0;
+        }
+
+        // 서버 노트: lockFlag 를 Status2 로 바꾸고, PDF 가 없으면 PreserveFile 은 null
+        [OnDeserialized]
+        private void OnDeserialized(StreamingContext context)
+        {
+            Status2 = Status2 == "Y" ? "L" : "";
+            if (string.IsNullOrEmpty(PreserveFile)) PreserveFile = null;
         }
 
         public static void InitNoteInfo(ref NoteInfoClass noteinfo)

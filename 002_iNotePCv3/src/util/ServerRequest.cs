@@ -918,8 +918,8 @@ namespace iNotePC_v3.util
 					{
 						if (resultCode.Equals("F"))
 						{
-							string errorCode = json["errorCode"].ToString();
-							logger.Error($"Request Change password Server fail errorCode - [{ errorCode }]");
+							strErrorCode = json["errorCode"].ToString();
+							logger.Error($"Request Change password Server fail errorCode - [{ strErrorCode }]");
 							return 2;
 						}
 					}
@@ -972,6 +972,7 @@ namespace iNotePC_v3.util
 				}
 				else
 				{
+					strErrorCode = result.errorCode;
 					return 2;
 				}
 			}

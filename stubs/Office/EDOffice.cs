@@ -1,7 +1,7 @@
 // Stand-in for the EDOffice ActiveX control (the office viewer of the note tabs: EDOfficeLib, and the AxEDOfficeLib
 // wrapper that aximp makes of it): only the members i-Note PC calls. A plain WinForms control, so that it can be made
 // and hosted without the ActiveX. It opens and saves the given file as it is, shows and edits nothing, checks no
-// licence, and has no printer.
+// licence, and prints to the printer stand-in (a PDF in %TEMP%\iNote printer).
 using System;
 using System.Windows.Forms;
 using OfficeStandIn;
@@ -59,7 +59,11 @@ namespace AxEDOfficeLib
             return true;
         }
 
-        public bool PrintOut(EDOfficeLib.WdPrintOutRange range) => false;
+        public bool PrintOut(EDOfficeLib.WdPrintOutRange range)
+        {
+            document.Print();
+            return true;
+        }
 
         public void CloseDoc()
         {

@@ -1,6 +1,9 @@
-// Stand-in part shared by Word.cs, Excel.cs and PowerPoint.cs (the Office host programs): a file that an Office
-// program has open, and the PDF that its ExportAsFixedFormat writes. The content is kept as it is, not read.
+// Stand-in part shared by Word.cs, Excel.cs, PowerPoint.cs and EDOffice.cs (the Office host programs): a file that an
+// Office program has open, the PDF that its ExportAsFixedFormat writes, the printer (PrintOut writes the document as a
+// PDF into %TEMP%\iNote printer), and the window of Word and PowerPoint (stubs/OfficeWindow, beside Office.dll as
+// WINWORD.exe and POWERPNT.exe). The content is kept as it is, not read.
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Text;
@@ -33,6 +36,14 @@ namespace OfficeStandIn
 
         internal void SaveAs(string path) => File.WriteAllBytes(path, data);
 
+        // The printer stand-in: the document printed is a PDF of its name in %TEMP%\iNote printer.
+        internal void Print()
+        {
+            string printer = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "iNote printer");
+            Directory.CreateDirectory(printer);
+            WritePdf(System.IO.Path.Combine(printer, System.IO.Path.GetFileNameWithoutExtension(Path) + ".pdf"));
+        }
+
         // A one-page PDF (blank page: the stand-in lays out nothing).
         internal static void WritePdf(string path)
         {
@@ -51,6 +62,30 @@ namespace OfficeStandIn
                 pdf.Append(offset.ToString("D10")).Append(" 00000 n \n");
             pdf.Append("trailer<</Size ").Append(objects.Length + 1).Append("/Root 1 0 R>>\nstartxref\n").Append(xref).Append("\n%%EOF\n");
             File.WriteAllText(path, pdf.ToString(), Encoding.ASCII);
+        }
+    }
+
+    // The main window of Word or PowerPoint: the program (WINWORD or POWERPNT) beside Office.dll, showing the name of
+    // the open document. Show returns once the window is up.
+    internal class OfficeWindow
+    {
+        private readonly string program;
+        private Process process;
+
+        internal OfficeWindow(string program) => this.program = program;
+
+        internal void Show(string document)
+        {
+            string folder = Path.GetDirectoryName(typeof(OfficeWindow).Assembly.Location);
+            process = Process.Start(Path.Combine(folder, program + ".exe"), "\"" + Path.GetFileName(document) + "\"");
+            process.WaitForInputIdle();
+        }
+
+        internal void Close()
+        {
+            process?.Kill();
+            process?.WaitForExit();
+            process = null;
         }
     }
 }

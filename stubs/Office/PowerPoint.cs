@@ -1,8 +1,8 @@
 // Stand-in for Microsoft PowerPoint, driven through Microsoft.Office.Interop.PowerPoint: only the members i-Note PC
-// calls. Presentations open and save the given file as it is; ExportAsFixedFormat writes a PDF; there is no printer
-// here, so PrintOut fails as PowerPoint does without one.
+// calls. Presentations open and save the given file as it is; ExportAsFixedFormat writes a PDF; PrintOut hands the
+// presentation to the printer stand-in (a PDF in %TEMP%\iNote printer). Visible and with a presentation opened in a
+// window, PowerPoint shows its window (the process POWERPNT, showing the presentation's name) until Quit.
 using System.Collections.Generic;
-using System.Runtime.InteropServices;
 using Microsoft.Office.Core;
 using OfficeStandIn;
 
@@ -15,22 +15,36 @@ namespace Microsoft.Office.Interop.PowerPoint
 
     public class Application
     {
-        public MsoTriState Visible { get; set; } = MsoTriState.msoFalse;
-        public Presentations Presentations { get; } = new Presentations();
+        internal readonly OfficeWindow window = new OfficeWindow("POWERPNT");
 
-        public void Quit() => Presentations.open.Clear();
+        public Application() => Presentations = new Presentations(this);
+
+        public MsoTriState Visible { get; set; } = MsoTriState.msoFalse;
+        public Presentations Presentations { get; }
+
+        public void Quit()
+        {
+            Presentations.open.Clear();
+            window.Close();
+        }
     }
 
     public class Presentations
     {
+        private readonly Application application;
         internal readonly List<Presentation> open = new List<Presentation>();
+
+        internal Presentations(Application application) => this.application = application;
 
         public int Count => open.Count;
 
+        // PowerPointControl makes PowerPoint visible, then opens the presentation in a window.
         public Presentation Open(string FileName, MsoTriState ReadOnly, MsoTriState Untitled, MsoTriState WithWindow)
         {
             var presentation = new Presentation(this, new OfficeFile(FileName, ReadOnly == MsoTriState.msoTrue), WithWindow == MsoTriState.msoTrue);
             open.Add(presentation);
+            if (application.Visible == MsoTriState.msoTrue && WithWindow == MsoTriState.msoTrue)
+                application.window.Show(FileName);
             return presentation;
         }
     }
@@ -56,7 +70,7 @@ namespace Microsoft.Office.Interop.PowerPoint
             Saved = MsoTriState.msoTrue;
         }
 
-        public void PrintOut() => throw new COMException("There is no printer.");
+        public void PrintOut() => file.Print();
 
         public void Close() => presentations.open.Remove(this);
 

@@ -1,8 +1,8 @@
 // Stand-in for Microsoft Word, driven through Microsoft.Office.Interop.Word: only the members i-Note PC calls.
-// Documents open and save the given file as it is; ExportAsFixedFormat writes a PDF; there is no printer here, so
-// PrintOut fails as Word does without one.
+// Documents open and save the given file as it is; ExportAsFixedFormat writes a PDF; PrintOut hands the document to
+// the printer stand-in (a PDF in %TEMP%\iNote printer). Made visible with a document open, Word shows its window (the
+// process WINWORD, showing the document's name) until Quit.
 using System.Collections.Generic;
-using System.Runtime.InteropServices;
 using OfficeStandIn;
 
 namespace Microsoft.Office.Interop.Word
@@ -24,10 +24,28 @@ namespace Microsoft.Office.Interop.Word
 
     public class Application : _Application
     {
-        public bool Visible { get; set; }
+        private readonly OfficeWindow window = new OfficeWindow("WINWORD");
+        private bool visible;
+
+        // WordControl opens the document, then makes Word visible.
+        public bool Visible
+        {
+            get => visible;
+            set
+            {
+                visible = value;
+                if (visible && Documents.Count > 0)
+                    window.Show(Documents.open[0].file.Path);
+            }
+        }
+
         public Documents Documents { get; } = new Documents();
 
-        public void Quit() => Documents.open.Clear();
+        public void Quit()
+        {
+            Documents.open.Clear();
+            window.Close();
+        }
     }
 
     public class Documents
@@ -50,7 +68,7 @@ namespace Microsoft.Office.Interop.Word
     public class Document : _Document
     {
         private readonly Documents documents;
-        private readonly OfficeFile file;
+        internal readonly OfficeFile file;
 
         internal Document(Documents documents, OfficeFile file)
         {
@@ -66,7 +84,7 @@ namespace Microsoft.Office.Interop.Word
             Saved = true;
         }
 
-        public void PrintOut() => throw new COMException("There is no printer.");
+        public void PrintOut() => file.Print();
 
         public void Close() => documents.open.Remove(this);
 

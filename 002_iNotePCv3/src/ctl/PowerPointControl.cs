@@ -264,7 +264,9 @@ namespace iNotePC_v3.ctl
                 presentation.Close();
                 // Clearing the field makes IsOpened return false and turns a repeated call into a
                 // no-op.
-                Marshal.ReleaseComObject(presentation);
+                // The Office stand-in (stubs/Office) is no COM object: only a COM object is released.
+                if (Marshal.IsComObject(presentation))
+                    Marshal.ReleaseComObject(presentation);
                 presentation = null;
             }
         }
@@ -283,7 +285,8 @@ namespace iNotePC_v3.ctl
                     {
                         powerPointApp.Quit();
 
-                        Marshal.ReleaseComObject(powerPointApp);
+                        if (Marshal.IsComObject(powerPointApp))
+                            Marshal.ReleaseComObject(powerPointApp);
                         // This forces finalization of remaining COM wrappers that may still hold
                         // references to PowerPoint.
                         GC.Collect();

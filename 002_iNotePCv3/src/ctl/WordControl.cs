@@ -204,7 +204,9 @@ namespace iNotePC_v3.ctl
                 // Close must run before the COM reference is released, since the wrapper cannot be
                 // used afterwards. Nulling the field makes IsOpened report false and turns a
                 // second call into a no-op.
-                Marshal.ReleaseComObject(document);
+                // The Office stand-in (stubs/Office) is no COM object: only a COM object is released.
+                if (Marshal.IsComObject(document))
+                    Marshal.ReleaseComObject(document);
                 document = null;
             }
         }
@@ -217,7 +219,8 @@ namespace iNotePC_v3.ctl
             if (wordApp != null)
             {
                 ((Microsoft.Office.Interop.Word._Application)wordApp).Quit();
-                Marshal.ReleaseComObject(wordApp);
+                if (Marshal.IsComObject(wordApp))
+                    Marshal.ReleaseComObject(wordApp);
                 wordApp = null;
             }
         }

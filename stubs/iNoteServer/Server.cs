@@ -150,6 +150,9 @@ namespace iNoteServer
 
         static bool LockedByOther(JObject o, string user) => (string)o["lockFlag"] == "Y" && (string)o["lockerId"] != user;
 
+        // A note of a project locked by another is locked to this user as well
+        bool NoteLockedByOther(JObject n, string user) => LockedByOther(n, user) || LockedByOther(Project((string)n["projectId"]), user);
+
         void Lock(JObject o, string user, bool locked)
         {
             o["lockFlag"] = locked ? "Y" : "N";
@@ -179,7 +182,10 @@ namespace iNoteServer
                 JObject r = (JObject)n.DeepClone();
                 r["orgFileName"] = FileName((string)n["orgFileId"]);
                 r["pdfFileName"] = FileName((string)n["pdfFileId"]);
-                r["managerId"] = Project((string)n["projectId"])?["managerId"];
+                JObject prj = Project((string)n["projectId"]);
+                r["managerId"] = prj?["managerId"];
+                if (LockedByOther(prj, user))
+                    Copy(prj, r, new[] { "lockFlag", "lockerId", "lockerName" });
                 array.Add(r);
             }
             JObject reply = Ok("noteList", array);
@@ -243,7 +249,11 @@ namespace iNoteServer
                 case "/app/project/create.do":
                     if (prj != null || !string.IsNullOrEmpty((string)req["code"]) && projects.Any(p => (string)p["code"] == (string)req["code"]))
                         return Fail("013");
-                    prj = new JObject { ["id"] = Guid.NewGuid().ToString(), ["managerId"] = user, ["storageId"] = "" };
+                    // Every field the client's project info read takes is there; a project given no status is 준비 (R)
+                    prj = new JObject(ProjectFields.Select(f => new JProperty(f, f == "status" ? "R" : f == "manager" ? users[user][1] : "")));
+                    prj["id"] = Guid.NewGuid().ToString();
+                    prj["managerId"] = user;
+                    prj["storageId"] = "";
                     Copy(req, prj, ProjectFields);
                     Lock(prj, user, false);
                     projects.Add(prj);
@@ -300,7 +310,7 @@ namespace iNoteServer
                     JToken[] changes = req["noteList"]?.ToArray() ?? new JToken[0];
                     if (changes.Any(n => Note((string)n["id"]) == null))
                         return Fail("005");
-                    if (changes.Any(n => LockedByOther(Note((string)n["id"]), user)))
+                    if (changes.Any(n => NoteLockedByOther(Note((string)n["id"]), user)))
                         return Fail("012");
                     foreach (JToken n in changes)
                     {
@@ -322,7 +332,7 @@ namespace iNoteServer
                         if (target == null)
                             return Fail("003");
                     }
-                    if (!path.EndsWith("/copy.do") && selected.Any(n => LockedByOther(n, user)))
+                    if (!path.EndsWith("/copy.do") && selected.Any(n => NoteLockedByOther(n, user)))
                         return Fail(path.EndsWith("/lock.do") ? "010" : path.EndsWith("/unlock.do") ? "011" : "012");
                     foreach (JObject n in selected)
                         NoteJob(path.Substring(path.LastIndexOf('/') + 1), n, user, (string)req["projectId"]);

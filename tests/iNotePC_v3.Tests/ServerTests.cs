@@ -30,7 +30,7 @@ namespace iNotePC_v3.Tests
         public ServerTests()
         {
             Directory.CreateDirectory(dir);
-            File.WriteAllText(Path.Combine(dir, "users.txt"), "kim secret 김연구\n");
+            File.WriteAllText(Path.Combine(dir, "users.txt"), "kim secret 김연구\nlee secret 이연구\n");
             TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
             probe.Start();
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
@@ -46,10 +46,10 @@ namespace iNotePC_v3.Tests
             Directory.Delete(dir, true);
         }
 
-        HttpClass LoggedIn()
+        HttpClass LoggedIn(string user = "kim")
         {
             HttpClass web = new HttpClass();
-            web.GetWebLogin(url + "/app/auth/processing", "kim", "secret");
+            web.GetWebLogin(url + "/app/auth/processing", user, "secret");
             return web;
         }
 
@@ -100,6 +100,13 @@ namespace iNotePC_v3.Tests
             string saved = Path.Combine(dir, note.NoteFile + ".docx");
             Assert.Equal("success", web.GetWebRequestDownload(url + "/app/file/download.do", new JObject { ["fileId"] = note.NoteFile, ["noteId"] = note.NoteId }.ToString(), saved));
             Assert.Equal(bytes, File.ReadAllBytes(saved));
+
+            // The project was sent only id and name: the fields the client's project info read takes are there
+            JToken info = JObject.Parse(web.GetWebRequestJSON(url + "/app/project/info.do", "{\"id\":\"p1\"}"))["projectData"];
+            Assert.Equal(("R", "", "김연구"), ((string)info["status"], (string)info["code"], (string)info["manager"]));
+            // Its notes are locked to another user once kim locks it
+            web.GetWebRequestJSON(url + "/app/project/lock.do", "{\"id\":\"p1\"}");
+            Assert.True(Assert.Single(JsonConvert.DeserializeObject<NoteListResponse>(LoggedIn("lee").GetWebRequestJSON(url + "/app/note/list.do", "{\"projectId\":\"p1\"}")).noteList).isLockedDocument);
         }
 
         static string UpdateCheck(string version, string updateId) =>

@@ -333,8 +333,8 @@ namespace iNotePC_v3
 					{
 						// Type 1 stamps a copy of the external file saved beside it as
 						// "<name>_점검완료<ext>". Type 2 replaces the preserve file with the external
-						// file and starts no stamp process. Any other type stamps the preserve
-						// file itself.
+						// file and starts no stamp process: the exit handler is called at once. Any
+						// other type stamps the preserve file itself.
 						if (type == 1)
 						{
 							sourceFile = extFilePath;
@@ -357,6 +357,7 @@ namespace iNotePC_v3
 							fileManage.FileDelete(replacePath);
 
 							targetFile = extFilePath;
+							InspectExitedEventHandler(null, null);
 						}
 						else
 						{

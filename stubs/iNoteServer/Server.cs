@@ -4,7 +4,10 @@
 // The data folder holds users.txt (one user a line: "id password [name]"; a password change rewrites it), files\
 // (the uploaded note files, named by file id) and update\ (the update packages <version>.zip, with an optional
 // <version>.txt holding the description). Projects, notes and sessions are kept in memory.
-// The licence endpoints always refuse; the timestamp service answers that it is not available.
+// The licence endpoints always refuse. The timestamp service imitates no certificate authority: timestamp.do gives
+// back the uploaded PDF with this stand-in's own date and time written on its pages (PdfStamp.cs, shared with
+// stubs/SignPDF), and timestampCheck.do answers tsUse "N", so the personal folder asks the timestamp server
+// (ts_ServerIP) and the shared folder its own server, both served here.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -199,7 +202,8 @@ namespace iNoteServer
                 case "/app/timestampCheck.do":
                     return Ok("tsUse", "N");
                 case "/app/timestamp.do":
-                    return new JObject { ["result"] = "F" };
+                    Multipart(c.Request.ContentType, body, out _, out byte[] pdf);
+                    return pdf == null ? new JObject { ["result"] = "F" } : (object)PdfStamp.Stamp(pdf, "Timestamp " + Now(), null, null, 3);
                 case "/app/auth/check.do":
                     return Ok();
                 case "/app/auth/processing":
@@ -401,10 +405,24 @@ namespace iNoteServer
         // multipart/form-data: the "file" part is stored under the "id" part; modifyFlag "Y" replaces a stored file
         JObject Upload(string contentType, byte[] body)
         {
+            Dictionary<string, string> fields = Multipart(contentType, body, out string fileName, out byte[] file);
+            fields.TryGetValue("id", out string fileId);
+            if (file == null || string.IsNullOrEmpty(fileId) || fileId != Path.GetFileName(fileId))
+                return Fail("015");
+            if (fields.TryGetValue("modifyFlag", out string flag) && flag == "Y" && !File.Exists(FilePath(fileId)))
+                return Fail("015");
+            File.WriteAllBytes(FilePath(fileId), file);
+            fileNames[fileId] = fileName;
+            return Ok();
+        }
+
+        // The fields of a multipart/form-data body, and the name and bytes of its file part (null when it has none)
+        static Dictionary<string, string> Multipart(string contentType, byte[] body, out string fileName, out byte[] file)
+        {
             Encoding latin1 = Encoding.GetEncoding(28591);  // one char a byte, so the file bytes come through whole
             string boundary = "--" + contentType.Substring(contentType.IndexOf("boundary=") + 9);
-            string fileName = null;
-            byte[] file = null;
+            fileName = null;
+            file = null;
             Dictionary<string, string> fields = new Dictionary<string, string>();
             foreach (string part in latin1.GetString(body).Split(new[] { "\r\n" + boundary }, StringSplitOptions.None))
             {
@@ -421,14 +439,7 @@ namespace iNoteServer
                 else
                     fields[m.Groups[1].Value] = Encoding.UTF8.GetString(latin1.GetBytes(content));
             }
-            fields.TryGetValue("id", out string fileId);
-            if (file == null || string.IsNullOrEmpty(fileId) || fileId != Path.GetFileName(fileId))
-                return Fail("015");
-            if (fields.TryGetValue("modifyFlag", out string flag) && flag == "Y" && !File.Exists(FilePath(fileId)))
-                return Fail("015");
-            File.WriteAllBytes(FilePath(fileId), file);
-            fileNames[fileId] = fileName;
-            return Ok();
+            return fields;
         }
 
         byte[] Export(JObject prj, bool noteFiles, bool pdfFiles)

@@ -5,6 +5,7 @@ using System.IO;
 using System.IO.Compression;
 using System.Net;
 using System.Net.Sockets;
+using System.Text.RegularExpressions;
 using iNotePC_v3.data;
 using iNotePC_v3.data.response;
 using iNotePC_v3.util;
@@ -100,6 +101,29 @@ namespace iNotePC_v3.Tests
             string saved = Path.Combine(dir, note.NoteFile + ".docx");
             Assert.Equal("success", web.GetWebRequestDownload(url + "/app/file/download.do", new JObject { ["fileId"] = note.NoteFile, ["noteId"] = note.NoteId }.ToString(), saved));
             Assert.Equal(bytes, File.ReadAllBytes(saved));
+        }
+
+        [Fact]
+        public void MainApp_Timestamp_GetsItsPdfBackWithTheStandInsTimeWrittenOnIt()
+        {
+            string path = Path.Combine(dir, "보존.pdf");
+            using (PdfSharp.Pdf.PdfDocument doc = new PdfSharp.Pdf.PdfDocument())
+            {
+                doc.AddPage();
+                doc.Save(path);
+            }
+            byte[] sent = File.ReadAllBytes(path);
+            DateTime before = DateTime.Now.AddSeconds(-1);
+
+            FormFile file = new FormFile { Name = "보존.pdf", ContentType = "application/octet-stream", FilePath = path };
+            Assert.Equal("success", new HttpClass().GetWebRequestTimestamp("f1", "KEY", "00-11-22-33-44-55", path, url + "/app/timestamp.do", new Dictionary<string, object> { { "file", file } }));
+
+            Assert.NotEqual(sent, File.ReadAllBytes(path));
+            using (UglyToad.PdfPig.PdfDocument pdf = UglyToad.PdfPig.PdfDocument.Open(path))
+            {
+                string time = Regex.Match(pdf.GetPage(1).Text, @"\d{4}-\d\d-\d\d \d\d:\d\d:\d\d").Value;
+                Assert.InRange(DateTime.ParseExact(time, "yyyy-MM-dd HH:mm:ss", null), before, DateTime.Now);
+            }
         }
 
         static string UpdateCheck(string version, string updateId) =>

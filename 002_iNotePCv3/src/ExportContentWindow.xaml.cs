@@ -31,10 +31,12 @@ namespace iNotePC_v3
             this.prjid = prjid;
             iStatus = status;
             
-            // Status 1 allows only submission export, so the backup option is switched off.
+            // Status 1 allows only submission export, so the backup option is switched off and
+            // the submission one checked.
             if(iStatus == 1)
             {
                 rd1.IsEnabled = false;
+                rd2.IsChecked = true;
             }
         }
 

@@ -525,12 +525,13 @@ namespace iNotePC_v3
 		public void UpdateProjectItem(ref ProjectInfoClass projectinfo)
 		{
 			// Precondition: selectedProjectIndex must point at the edited project in
-			// ProjectDataGrid. PrjStatus2 and ProjectData are not updated here.
+			// ProjectDataGrid. PrjStatus2 is not updated here.
 			ContentInfo contentInfo = ProjectDataGrid.Items[selectedProjectIndex] as ContentInfo;
 			contentInfo.ImageSrc = projectinfo.GetImageSrc(hasExpiredDate: false);
 			contentInfo.PrjCode = projectinfo.PrjCode;
 			contentInfo.PrjTitle = projectinfo.Title;
 			contentInfo.PrjStatus = projectinfo.StatusDesc;
+			contentInfo.ProjectData = projectinfo;
 			ProjectDataGrid.Items.Refresh();
 		}
 

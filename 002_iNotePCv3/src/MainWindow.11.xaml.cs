@@ -328,6 +328,7 @@ namespace iNotePC_v3
                             selectedNoteId = noteInfo.Uid;
                             SelectedNoteInfo = noteInfo.NoteData;
                             db.SelectFileInfo(out SelectedPreserveFileInfo, SelectedNoteInfo.PreserveFile, "10153");
+                            bValid = true;
                         }
                         else
                         {

@@ -43,9 +43,12 @@ namespace iNotePC_v3
                         // currentprojectinfo 변경
                         CurrentProjectInfo = projectinfo.Clone() as ProjectInfoClass;
                         SetMenuButton();
-                        selectedProjectId = CurrentProjectInfo.prjEndDate;
+                        selectedProjectId = CurrentProjectInfo.PrjId;
                         loadPersonalProjectList();
                         SetProjectListView(_viewModel.PersonalProjectList, AppStatus.Person);
+                        GetNoteList(CurrentProjectInfo.PrjId, AppStatus.Person);
+                        SetCurrentProjectItem();
+                        ClearNoteDetailInfo();
                         // An empty list clears the note view so notes from the previous project
                         // are not left showing.
                         if (_viewModel.PersonalProjectList.Count <= 0)
@@ -69,7 +72,7 @@ namespace iNotePC_v3
                         ResultMsgWindow.DrawResultMsgWindow(this, "과제 등록 완료", "과제가 정상적으로 등록되었습니다.");
                         CurrentProjectInfo = projectinfo.Clone() as ProjectInfoClass;
                         SetMenuButton();
-                        selectedProjectId = CurrentProjectInfo.prjEndDate;
+                        selectedProjectId = CurrentProjectInfo.PrjId;
                         List<ProjectInfoClass> list = null;
                         rtnCode = serverRequest.GetRequestContentList(out list);
                         _viewModel.SharedProjectList = list;
@@ -78,6 +81,9 @@ namespace iNotePC_v3
                         if (rtnCode == 1)
                         {
                             SetProjectListView(_viewModel.SharedProjectList, AppStatus.Shared);
+                            GetNoteList(CurrentProjectInfo.PrjId, AppStatus.Shared);
+                            SetCurrentProjectItem();
+                            ClearNoteDetailInfo();
                             if (_viewModel.SharedProjectList.Count <= 0)
                             {
                                 ClearContentListView(AppStatus.Shared);
@@ -459,9 +465,9 @@ namespace iNotePC_v3
                     list.Add(SaveasNoteInfo);
 
                     // The shared-store working file sits in the temp folder as NoteFile plus the
-                    // extension of OrgFileName. For example, OrgFileName "plan.xlsx" gives
-                    // ".xlsx", and "<old NoteFile>.xlsx" is copied to "<new NoteFile>.xlsx".
-                    String fileExt = Path.GetExtension(CurrentNoteInfo.OrgFileName);
+                    // extension of OrgFileName, or of the note type when it has none. For example,
+                    // "plan.xlsx" gives ".xlsx", and "<old NoteFile>.xlsx" is copied to "<new NoteFile>.xlsx".
+                    String fileExt = fileManage.GetSafeNoteFileExtension(CurrentNoteInfo);
                     String strfilename = Path.Combine(CommonPathDefine.strTempPath, CurrentNoteInfo.NoteFile + fileExt);
                     String strSaveAsFile = Path.Combine(CommonPathDefine.strTempPath, SaveasNoteInfo.NoteFile + fileExt);
 

@@ -203,6 +203,8 @@ namespace iNotePC_v3
                 info.FileSize = fileManage.GetFileSize(path);
                 mainWindow.CreateFile(ref info, path);
                 mainWindow.SetSigner(newGuid);
+                signFid = newGuid;
+                mainWindow.GetSignFileInfo();
 
                 UpdateSignImageInfo(Path.GetFileName(path));
             }

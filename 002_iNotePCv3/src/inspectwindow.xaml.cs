@@ -435,6 +435,7 @@ namespace iNotePC_v3
                     fileInfo.FileSize = fileManage.GetFileSize(path);
                     this.mainWindow.CreateFile(ref fileInfo, path);
                     mainWindow.SetInspectorImage(fileId);
+                    mainWindow.GetInspectFileInfo();
                 }
             }
         }

@@ -651,6 +651,7 @@ namespace iNotePC_v3
             }
             else
             {
+                MainTab.SelectedItem = tab;
                 PerformSaveButtonClicked();
             }
 

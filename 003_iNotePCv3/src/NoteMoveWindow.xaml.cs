@@ -156,8 +156,8 @@ namespace iNotePC_v3
         }
 
         /// <summary>
-        /// Only indexes 1 and 2 rebuild the destination list; any other selection leaves it as it
-        /// is. The project the note is already in is left out of the rebuilt list.
+        /// Index 0 offers the other folder's projects again, as SetComboBox does; indexes 1 and 2
+        /// offer the personal and shared projects, leaving out the project the note is already in.
         /// </summary>
         private void comboBoxPerson_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
@@ -217,6 +217,20 @@ namespace iNotePC_v3
                     comboBoxShared.IsEnabled = false;
                 }
 
+                comboBoxShared.ItemsSource = itemsShared;
+                comboBoxShared.SelectedIndex = 0;
+            }
+            else if (selectedPersonIndex == 0)   // 다른 폴더로 이동
+            {
+                List<ProjectInfoClass> list = (this.iType == 0) ? listShared : listPerson;
+                itemsShared.Clear();
+                comboBoxShared.ItemsSource = null;
+                itemsShared.Add(new ComboBoxItem() { name = "과제를 선택하세요", value = "0" });
+                for (int i = 0; i < list.Count; i++)
+                {
+                    itemsShared.Add(new ComboBoxItem() { name = list[i].Title, value = list[i].PrjId });
+                }
+                comboBoxShared.IsEnabled = list.Count > 0;
                 comboBoxShared.ItemsSource = itemsShared;
                 comboBoxShared.SelectedIndex = 0;
             }

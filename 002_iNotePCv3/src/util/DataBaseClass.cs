@@ -1224,8 +1224,8 @@ namespace iNotePC_v3.util
 
         /// <summary>
         /// Rewrites most note columns from noteinfo. VERSION, STATUS2 and NOTE_CONTENT are not in
-        /// the SET list and keep their stored values. PreserveFile is passed as it is, without the
-        /// empty-string substitution that InsertNoteInfo makes.
+        /// the SET list and keep their stored values. A null PreserveFile is stored as an empty
+        /// string, as InsertNoteInfo does.
         /// </summary>
         public bool UpdateNoteInfoAll(NoteInfoClass noteinfo)
         {
@@ -1251,7 +1251,7 @@ namespace iNotePC_v3.util
                         dbCommand.Parameters.AddWithValue("@NOTE_CRET_DATE", noteinfo.NoteCretDate);
                         dbCommand.Parameters.AddWithValue("@NOTE_MODY_DATE", noteinfo.NoteModyDate);
                         dbCommand.Parameters.AddWithValue("@STATUS", noteinfo.Status);
-                        dbCommand.Parameters.AddWithValue("@PRESERVE_FILE", noteinfo.PreserveFile);
+                        dbCommand.Parameters.AddWithValue("@PRESERVE_FILE", (noteinfo.PreserveFile != null) ? noteinfo.PreserveFile : "");
                         dbCommand.Parameters.AddWithValue("@NOTE_ID", noteinfo.NoteId);
                         dbCommand.ExecuteNonQuery();
                     }

@@ -187,7 +187,7 @@ namespace iNoteUpdate_v1
             appVersion = RegistryClass.ReadRegistry("201");
             appVersionDate = RegistryClass.ReadRegistry("204");
 
-            if (appVersionDate.Length <= 8)
+            if (appVersionDate.Length == 8)
             {
                 appVersionDate = appVersionDate.Substring(0, 4) + "-" + appVersionDate.Substring(4, 2) + "-" + appVersionDate.Substring(6, 2);
             }
@@ -199,7 +199,7 @@ namespace iNoteUpdate_v1
 
         private void ChangeVersion()
         {
-            if (appVersionDate.Length <= 8)
+            if (appVersionDate.Length == 8)
             {
                 appVersionDate = appVersionDate.Substring(0, 4) + "-" + appVersionDate.Substring(4, 2) + "-" + appVersionDate.Substring(6, 2);
             }
@@ -329,6 +329,30 @@ namespace iNoteUpdate_v1
             }
 
             return full;
+        }
+
+        /// <summary>
+        /// Extract a zip file into a folder, replacing files that already exist
+        /// </summary>
+        /// <param name="zipPath">Zip file path</param>
+        /// <param name="destinationPath">Destination folder</param>
+        private static void ExtractZipOverwrite(string zipPath, string destinationPath)
+        {
+            using (ZipArchive archive = ZipFile.OpenRead(zipPath))
+            {
+                foreach (ZipArchiveEntry entry in archive.Entries)
+                {
+                    string entryPath = CombineWithin(destinationPath, entry.FullName);
+                    if (string.IsNullOrEmpty(entry.Name))
+                    {
+                        Directory.CreateDirectory(entryPath);
+                        continue;
+                    }
+
+                    Directory.CreateDirectory(System.IO.Path.GetDirectoryName(entryPath));
+                    entry.ExtractToFile(entryPath, true);
+                }
+            }
         }
 
         #endregion
@@ -496,7 +520,7 @@ namespace iNoteUpdate_v1
                     }
                 }
             }
-            catch (IOException e)
+            catch (Exception e)
             {
                 MessageBox.Show(e.ToString());
                 return false;
@@ -659,6 +683,10 @@ namespace iNoteUpdate_v1
                                     {
                                         bResult = ReadXML();
                                     }));
+                                    if (bResult == false)
+                                    {
+                                        break;
+                                    }
 
                                     if (this.updateType == "IMPROVE")
                                     {
@@ -697,7 +725,7 @@ namespace iNoteUpdate_v1
                                             var appParent = CombineWithin(this.appPath, file.Path);
                                             var zipPath = CombineWithin(this.strTargetPath, file.Name);
 
-                                            ZipFile.ExtractToDirectory(zipPath, appParent);
+                                            ExtractZipOverwrite(zipPath, appParent);
                                         }
                                     }
                                     else
@@ -713,6 +741,10 @@ namespace iNoteUpdate_v1
                                                 if (this.IsFileOpened(targetPath) == true)
                                                 {
                                                     var oldPath = targetPath + ".old";
+                                                    if (System.IO.File.Exists(oldPath))
+                                                    {
+                                                        oldPath = targetPath + "." + DateTime.Now.Ticks.ToString() + ".old";
+                                                    }
                                                     System.IO.File.Move(targetPath, oldPath);
                                                     System.IO.File.Copy(sourcePath, targetPath, true);
                                                 }
@@ -923,6 +955,11 @@ namespace iNoteUpdate_v1
 
                         try
                         {
+                            if (bResult == false)
+                            {
+                                throw new IOException("UpdateList.xml could not be read.");
+                            }
+
                             if (this.updateType == "IMPROVE")
                             {
                                 Dictionary<string, object> registryBackup = new Dictionary<string, object>();
@@ -960,7 +997,7 @@ namespace iNoteUpdate_v1
                                     var appParent = CombineWithin(this.appPath, file.Path);
                                     var zipPath = CombineWithin(this.strTargetPath, file.Name);
 
-                                    ZipFile.ExtractToDirectory(zipPath, appParent);
+                                    ExtractZipOverwrite(zipPath, appParent);
                                 }
                             }
                             else
@@ -976,6 +1013,10 @@ namespace iNoteUpdate_v1
                                         if (this.IsFileOpened(targetPath) == true)
                                         {
                                             var oldPath = targetPath + ".old";
+                                            if (System.IO.File.Exists(oldPath))
+                                            {
+                                                oldPath = targetPath + "." + DateTime.Now.Ticks.ToString() + ".old";
+                                            }
                                             System.IO.File.Move(targetPath, oldPath);
                                             System.IO.File.Copy(sourcePath, targetPath, true);
                                         }

@@ -44,6 +44,7 @@ namespace iNotePC_v3
             // click to the restore branch.
             if (((TabItem)tabControl.SelectedItem).Name.Equals("backupItem"))
             { // 백업
+                strPath = textBox1.Text;
                 if (string.IsNullOrWhiteSpace(strPath))
                 {
                     MessageBox.Show("백업 저장 위치를 선택해주세요.", "저장 위치 오류"); return;
@@ -54,6 +55,7 @@ namespace iNotePC_v3
             }
             else
             { // 복원
+                strPath = textBox2.Text;
                 if (string.IsNullOrWhiteSpace(strPath))
                 {
                     MessageBox.Show("백업 파일을 선택해주세요.", "파일 선택 오류"); return;

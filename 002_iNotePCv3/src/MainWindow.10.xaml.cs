@@ -190,11 +190,13 @@ namespace iNotePC_v3
 			}
 			else
 			{
-				// Runs after the read-only block, so in the shared folder the manager check alone
-				// decides whether items 4 and 5 are enabled.
+				// Runs after the read-only block, so in the shared folder items 4 and 5 are enabled
+				// only for the manager, and only where the read-only and lock rules allow them.
 				bool isManager = userUuid == contentInfo.ProjectData.ManagerId;
-				SetMenuItemEnable(ref fourthItem, isManager);
-				SetMenuItemEnable(ref fifthItem, isManager);
+				bool isBlocked = isAppReadOnlyMode || isAppLocked || projectListCount == 0;
+				bool isProjectLocked = contentInfo.PrjStatus2 == "L" || contentInfo.PrjStatus2 == "Y";
+				SetMenuItemEnable(ref fourthItem, isManager && !isBlocked && !isProjectLocked);
+				SetMenuItemEnable(ref fifthItem, isManager && !isBlocked && isProjectLocked);
 			}
 			SetContentlistIcon();
 			contextMenu.PlacementTarget = sender as ListView;
@@ -651,8 +653,8 @@ namespace iNotePC_v3
 				List<string> list = new List<string>();
 				list.Add(selectedNoteId);
 				// The shared path fetches fresh note info from the server. If no returned note
-				// matches, SelectedNoteInfo keeps its earlier value, and the file name comes from
-				// the earlier selection.
+				// matches, SelectedNoteInfo keeps its earlier value. The file name is the one the
+				// server gives for the note.
 				result = serverRequest.GetRequestNoteInfo(list, CurrentProjectInfo.PrjId, false, out sharedNoteInfoList);
 				if (result == 1)
 				{
@@ -664,7 +666,7 @@ namespace iNotePC_v3
 						}
 					}
 					NoteModifyWindow sharedModifyWindow = new NoteModifyWindow { Owner = this };
-					sharedModifyWindow.SetNoteData(SelectedNoteInfo, CurrentProjectInfo.Title, SelectedPreserveFileInfo.Name);
+					sharedModifyWindow.SetNoteData(SelectedNoteInfo, CurrentProjectInfo.Title, SelectedNoteInfo.PdfFileName);
 					sharedModifyWindow.ShowDialog();
 				}
 				else

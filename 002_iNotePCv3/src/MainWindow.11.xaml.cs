@@ -519,6 +519,11 @@ namespace iNotePC_v3
                 {
                     selectedNoteIndex = NoteDataGrid.SelectedIndex;
 
+                    if (selectedNoteIndex < 0)
+                    {
+                        return;
+                    }
+
                     if (e.Key == Key.Up)
                     {
                         // ... 선택된 노드 타입
@@ -631,7 +636,8 @@ namespace iNotePC_v3
                 ImageSrc = SelectImageSource(noteInfoClassData),
                 NoteTitle = noteInfoClassData.NoteTitle,
                 NoteCreator = noteInfoClassData.UserName,
-                NoteDate = string.IsNullOrWhiteSpace(noteInfoClassData.NoteCretDate) ? noteInfoClassData.NoteCretDate : noteInfoClassData.NoteCretDate.Substring(0, 10)
+                NoteDate = string.IsNullOrWhiteSpace(noteInfoClassData.NoteCretDate) ? noteInfoClassData.NoteCretDate : noteInfoClassData.NoteCretDate.Substring(0, 10),
+                NoteData = noteInfoClassData
             };
 
             // Only "R", "S" and "I" have their own labels. Any other status, including null, is
@@ -652,9 +658,8 @@ namespace iNotePC_v3
             {
                 noteInfo.NoteStatus = "인증완료";
             }
-            // Unlike SetNoteListView, this leaves NoteStatusCode and NoteData unset. The
-            // context-menu checks on status and registrant therefore see this row as having no
-            // status and no registrant.
+            // Unlike SetNoteListView, this leaves NoteStatusCode unset. The context-menu checks
+            // on status therefore see this row as having no status.
             noteInfo.NoteStatus2 = noteInfoClassData.Status2;
 
             noteInfo.NoteFile = noteInfoClassData.NoteFile;

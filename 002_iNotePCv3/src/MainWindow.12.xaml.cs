@@ -862,7 +862,19 @@ namespace iNotePC_v3
                         // the UI thread because no SynchronizingObject is set.
                         pc.Exited += (arg, e) =>
                         {
-
+                            // A signer that exits with an error leaves the note unsigned.
+                            if (((Process)arg).ExitCode != 0)
+                            {
+                                System.Windows.MessageBox.Show("보존 파일(PDF) 생성에 실패하였습니다.", "파일 생성 실패");
+                                note.PreserveFile = "";
+                                DeleteOldFile(wkFile);
+                                this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(delegate ()
+                                {
+                                    this.SetMenuButton();
+                                    ProgressWindow.HideProgressWindow();
+                                }));
+                                return;
+                            }
                             SignExitedEventHandler(new CurrentJobEntry
                             {
                                 fileInfo = CurrentFileInfo,
@@ -886,6 +898,14 @@ namespace iNotePC_v3
                 else
                 {
                     logger.Info("보존파일 잠금 상태이므로 대기");
+                    System.Windows.MessageBox.Show("보존 파일(PDF) 생성에 실패하였습니다.", "파일 생성 실패");
+                    note.PreserveFile = "";
+                    this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(delegate ()
+                    {
+                        this.SetMenuButton();
+                        ProgressWindow.HideProgressWindow();
+                    }));
+                    DeleteOldFile(wkFile);
                 }
                 
             }

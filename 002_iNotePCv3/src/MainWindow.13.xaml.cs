@@ -116,7 +116,23 @@ namespace iNotePC_v3
 					// CurrentProjectInfo are read at that moment, while note is the snapshot
 					// passed in. The entry travels as sender and is cast back in
 					// SignExitedEventHandler.
-					runProcess.Exited += (arg, e) => SignExitedEventHandler(new CurrentJobEntry() { fileInfo = CurrentFileInfo, noteInfo = note, projectInfo = CurrentProjectInfo }, null);
+					runProcess.Exited += (arg, e) =>
+					{
+						// A signer that exits with an error leaves the note unsigned.
+						if (((Process)arg).ExitCode != 0)
+						{
+							MessageBox.Show("보존 파일(PDF) 생성에 실패하였습니다.", "파일 생성 실패");
+							note.PreserveFile = "";
+							DeleteOldFile(copyFile);
+							Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
+							{
+								SetMenuButton();
+								ProgressWindow.HideProgressWindow();
+							}));
+							return;
+						}
+						SignExitedEventHandler(new CurrentJobEntry() { fileInfo = CurrentFileInfo, noteInfo = note, projectInfo = CurrentProjectInfo }, null);
+					};
 
 					runProcess.StartInfo = startInfo;
 					// Exited is raised only when EnableRaisingEvents is true, and it fires on a
@@ -283,6 +299,7 @@ namespace iNotePC_v3
 					{
 						// Shared notes get no local DB writes here. The state goes to the server
 						// through SaveFileUpload and is read back by NoteId.
+						bool noteUpdated = false;
 						if (SaveFileUpload())
 						{
 							List<string> noteIdList = new List<string>();
@@ -294,12 +311,16 @@ namespace iNotePC_v3
 								// not contain this NoteId.
 								NoteInfoClass updatedNote = sharedNoteInfoList.Where(a => a.NoteId == targetJobNote.noteInfo.NoteId).FirstOrDefault();
 								SetNoteDetailInfo(updatedNote ?? targetJobNote.noteInfo, ref CurrentPreserveFileInfo);
-
-								SetMenuButton();
-								DeleteOldFile(copyFile);
-								ProgressWindow.HideProgressWindow();
-								ResultMsgWindow.DrawResultMsgWindow(this, "서명 완료", "서명이 완료되었습니다.");
+								noteUpdated = true;
 							}
+						}
+
+						SetMenuButton();
+						DeleteOldFile(copyFile);
+						ProgressWindow.HideProgressWindow();
+						if (noteUpdated)
+						{
+							ResultMsgWindow.DrawResultMsgWindow(this, "서명 완료", "서명이 완료되었습니다.");
 						}
 					}));
 
@@ -605,7 +626,10 @@ namespace iNotePC_v3
 						SetMenuButton();
 						ProgressWindow.HideProgressWindow();
 
-						ResultMsgWindow.DrawResultMsgWindow(this, "인증 받기 완료", "인증이 정상적으로 처리되었습니다.");
+						if (saveFileUploaded)
+						{
+							ResultMsgWindow.DrawResultMsgWindow(this, "인증 받기 완료", "인증이 정상적으로 처리되었습니다.");
+						}
 					}
 					else
 					{
@@ -941,6 +965,7 @@ namespace iNotePC_v3
 					if (secondToWait != 0)
 					{
 						new System.Threading.ManualResetEvent(false).WaitOne(1000);
+						i++;
 					}
 
 					continue;

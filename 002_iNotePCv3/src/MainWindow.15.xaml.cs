@@ -65,11 +65,11 @@ namespace iNotePC_v3
                 {
                     string tempPath = Path.Combine(Path.GetTempPath(), "Temp_backup_" + DateTime.Now.ToString("yyyyMMdd"));
                     fileManage.MakeDirectory(tempPath);
-                    // AllDialogs shows the Windows copy progress and any overwrite or error
-                    // dialogs to the user.
-                    FileSystem.CopyDirectory(CommonPathDefine.strBackupPath, tempPath, UIOption.AllDialogs);
                     try
                     {
+                        // AllDialogs shows the Windows copy progress and any overwrite or error
+                        // dialogs to the user.
+                        FileSystem.CopyDirectory(CommonPathDefine.strBackupPath, tempPath, UIOption.AllDialogs);
                         // Zip first, then delete the staging copy, then open the new archive with
                         // its default shell handler.
                         ZipClass.CreateZIPFile(tempPath, fileName);
@@ -118,131 +118,154 @@ namespace iNotePC_v3
 
                 Thread tPerformRestoreBackup = new Thread(() =>
                 {
-                    // The database is closed before its file is deleted and overwritten; InitDB
-                    // below reopens it on the restored copy.
-                    db.CloseDB();
-                    // Each restore extracts into its own timestamped temp folder, which is deleted
-                    // after reload.
-                    string tempPath = Path.Combine(Path.GetTempPath(), "Temp_backup_" + DateTime.Now.ToString("yyyyMMddhhmmss"));
-
-                    fileManage.MakeDirectory(tempPath);
-                    ZipClass.ExtractZIPFile(strPath, tempPath);
-
-                    //Data file
-                    string sourcePath = tempPath + "\\DataFile";
-                    string destinationPath = CommonPathDefine.strVinePath;
-                    // Data and vine folders are emptied and recreated, so a restore replaces the
-                    // current contents rather than merging with them.
-                    fileManage.DeleteDirectory(CommonPathDefine.strDataPath);
-                    fileManage.DeleteDirectory(CommonPathDefine.strVinePath);
-                    fileManage.MakeDirectory(CommonPathDefine.strDataPath);
-                    fileManage.MakeDirectory(CommonPathDefine.strVinePath);
-
-                    if (Directory.Exists(sourcePath))
+                    try
                     {
-                        // Only top-level files of DataFile are copied; subfolders in the archive
-                        // are not.
-                        foreach (var fileName in Directory.GetFiles(sourcePath))
+                        // The database is closed before its file is deleted and overwritten; InitDB
+                        // below reopens it on the restored copy.
+                        db.CloseDB();
+                        // Each restore extracts into its own timestamped temp folder, which is deleted
+                        // after reload.
+                        string tempPath = Path.Combine(Path.GetTempPath(), "Temp_backup_" + DateTime.Now.ToString("yyyyMMddhhmmss"));
+
+                        fileManage.MakeDirectory(tempPath);
+                        ZipClass.ExtractZIPFile(strPath, tempPath);
+
+                        //Data file
+                        string sourcePath = tempPath + "\\DataFile";
+                        string destinationPath = CommonPathDefine.strVinePath;
+                        // Data and vine folders are emptied and recreated, so a restore replaces the
+                        // current contents rather than merging with them.
+                        fileManage.DeleteDirectory(CommonPathDefine.strDataPath);
+                        fileManage.DeleteDirectory(CommonPathDefine.strVinePath);
+                        fileManage.MakeDirectory(CommonPathDefine.strDataPath);
+                        fileManage.MakeDirectory(CommonPathDefine.strVinePath);
+
+                        if (Directory.Exists(sourcePath))
                         {
-                            var dest = Path.GetFileName(fileName);
-                            var destFile = Path.Combine(destinationPath, dest);
-
-                            File.Copy(fileName, destFile, true);
-                        }
-                    }
-
-                    string sourceFile = tempPath + "\\DB\\NoteData.accdb";
-                    string destinationFile = CommonPathDefine.strDataPath + "\\NoteData.accdb";
-                    string tempDBPath = tempPath + "\\DB";
-
-                    // An archive without a DB folder leaves the data folder empty, because it was
-                    // already cleared above.
-                    if (Directory.Exists(tempDBPath))
-                    {
-                        logger.Info("임시DB 경로[" + tempDBPath + "]가 존재");
-
-                        if (File.Exists(destinationFile))
-                        {
-                            // File.Copy with overwrite throws on a read-only target, so the
-                            // attribute is reset first.
-                            File.SetAttributes(destinationFile, FileAttributes.Normal);
-                        }
-                        File.Copy(sourceFile, destinationFile, true);
-                    }
-
-                    if(!db.InitDB())
-                    {
-                        logger.Error("[Error] Database init failed!!");
-                        this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
-                        {
-                            System.Windows.MessageBox.Show("데이터 베이스 연동에 실패하였습니다. 관리자에게 문의 바랍니다.", "DB 오류");
-                        }));
-                    }
-
-                    // Configuration and file info are read again after the database is reopened,
-                    // so they reflect the restored data.
-                    GetUserConfig();
-                    GetInspectorConfig();
-                    GetSignFileInfo();
-                    GetInspectFileInfo();
-
-                    bool isResult = loadPersonalProjectList();
-
-                    if(isResult)
-                    {
-                        // WPF controls may only be touched on their own thread, so list and detail
-                        // updates go through the Dispatcher.
-                        this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(delegate
-                        {
-                            ClearNoteListView(AppStatus.Person);
-                            ClearNoteDetailInfo();
-
-                            SetProjectListView(_viewModel.PersonalProjectList, AppStatus.Person);
-                            CurFolderStatus = AppStatus.Person;
-
-                            if (_viewModel.PersonalProjectList.Count > 0)
+                            // Top-level files and subfolders of DataFile are copied.
+                            foreach (string srcDir in Directory.GetDirectories(sourcePath))
                             {
-                                // The first grid row is taken as the current project once the list
-                                // view has been set from the reloaded list.
-                                ContentInfo projectFirst = this.ProjectDataGrid.Items[0] as ContentInfo;
-                                CurrentProjectInfo = projectFirst.ProjectData.Clone() as ProjectInfoClass;
+                                FileSystem.CopyDirectory(srcDir, Path.Combine(destinationPath, Path.GetFileName(srcDir)), true);
+                            }
+                            foreach (var fileName in Directory.GetFiles(sourcePath))
+                            {
+                                var dest = Path.GetFileName(fileName);
+                                var destFile = Path.Combine(destinationPath, dest);
 
-                                GetNoteList(projectFirst.Uid, AppStatus.Person);
-                                SetMenuButton();
+                                File.Copy(fileName, destFile, true);
+                            }
+                        }
 
-                                // The loop bound is personalNoteItems.Count while rows come from
-                                // NoteDataGrid.Items, so both must hold the same notes in the same
-                                // order.
-                                if (this.personalNoteItems.Count > 0)
+                        string sourceFile = tempPath + "\\DB\\NoteData.accdb";
+                        string destinationFile = CommonPathDefine.strDataPath + "\\NoteData.accdb";
+                        string tempDBPath = tempPath + "\\DB";
+
+                        // An archive without a DB folder leaves the data folder empty, because it was
+                        // already cleared above.
+                        if (Directory.Exists(tempDBPath))
+                        {
+                            logger.Info("임시DB 경로[" + tempDBPath + "]가 존재");
+
+                            if (File.Exists(destinationFile))
+                            {
+                                // File.Copy with overwrite throws on a read-only target, so the
+                                // attribute is reset first.
+                                File.SetAttributes(destinationFile, FileAttributes.Normal);
+                            }
+                            File.Copy(sourceFile, destinationFile, true);
+                        }
+
+                        bool isDbReady = db.InitDB();
+                        if(!isDbReady)
+                        {
+                            logger.Error("[Error] Database init failed!!");
+                            this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
+                            {
+                                System.Windows.MessageBox.Show("데이터 베이스 연동에 실패하였습니다. 관리자에게 문의 바랍니다.", "DB 오류");
+                            }));
+                        }
+
+                        // Configuration and file info are read again after the database is reopened,
+                        // so they reflect the restored data.
+                        GetUserConfig();
+                        GetInspectorConfig();
+                        GetSignFileInfo();
+                        GetInspectFileInfo();
+
+                        bool isResult = loadPersonalProjectList();
+
+                        if(isResult)
+                        {
+                            // WPF controls may only be touched on their own thread, so list and detail
+                            // updates go through the Dispatcher.
+                            this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(delegate
+                            {
+                                ClearNoteListView(AppStatus.Person);
+                                ClearNoteDetailInfo();
+
+                                SetProjectListView(_viewModel.PersonalProjectList, AppStatus.Person);
+                                CurFolderStatus = AppStatus.Person;
+
+                                if (_viewModel.PersonalProjectList.Count > 0)
                                 {
-                                    for (int i = 0; i < this.personalNoteItems.Count; i++)
+                                    // The first grid row is taken as the current project once the list
+                                    // view has been set from the reloaded list.
+                                    ContentInfo projectFirst = this.ProjectDataGrid.Items[0] as ContentInfo;
+                                    CurrentProjectInfo = projectFirst.ProjectData.Clone() as ProjectInfoClass;
+
+                                    GetNoteList(projectFirst.Uid, AppStatus.Person);
+                                    SetMenuButton();
+
+                                    // The loop bound is personalNoteItems.Count while rows come from
+                                    // NoteDataGrid.Items, so both must hold the same notes in the same
+                                    // order.
+                                    if (this.personalNoteItems.Count > 0)
                                     {
-                                        NoteInfo selectedNote = this.NoteDataGrid.Items[i] as NoteInfo;
-                                        // The note detail is restored only when a row matches
-                                        // CurrentNoteInfo.NoteId; otherwise nothing is selected.
-                                        if (this.CurrentNoteInfo.NoteId == selectedNote.Uid)
+                                        for (int i = 0; i < this.personalNoteItems.Count; i++)
                                         {
-                                            SetCurrentNoteItem(AppStatus.Person);
-                                            SetNoteDetailInfo(this.CurrentNoteInfo, ref this.CurrentPreserveFileInfo);
-                                            break;
+                                            NoteInfo selectedNote = this.NoteDataGrid.Items[i] as NoteInfo;
+                                            // The note detail is restored only when a row matches
+                                            // CurrentNoteInfo.NoteId; otherwise nothing is selected.
+                                            if (this.CurrentNoteInfo.NoteId == selectedNote.Uid)
+                                            {
+                                                SetCurrentNoteItem(AppStatus.Person);
+                                                SetNoteDetailInfo(this.CurrentNoteInfo, ref this.CurrentPreserveFileInfo);
+                                                break;
+                                            }
                                         }
                                     }
                                 }
-                            }
-                            else
+                                else
+                                {
+                                    SetMenuButton();
+                                }
+                            }));
+                        }
+
+                        fileManage.DeleteDirectory(tempPath);
+                    
+                        this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
+                        {
+                            ProgressWindow.HideProgressWindow();
+                            if (isDbReady && isResult)
                             {
-                                SetMenuButton();
+                                ResultMsgWindow.DrawResultMsgWindow(this, "백업 복구 완료", "백업 복구가 정상적으로 완료되었습니다.");
+                            }
+                            else if (isDbReady)
+                            {
+                                System.Windows.MessageBox.Show("백업 복구에 실패하였습니다.", "백업 복구 오류");
                             }
                         }));
                     }
-
-                    fileManage.DeleteDirectory(tempPath);
-                    
-                    this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
+                    catch (Exception ex)
                     {
-                        ProgressWindow.HideProgressWindow();
-                        ResultMsgWindow.DrawResultMsgWindow(this, "백업 복구 완료", "백업 복구가 정상적으로 완료되었습니다.");
-                    }));
+                        logger.Error("백업 복구 실행 오류", ex);
+                        this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
+                        {
+                            ProgressWindow.HideProgressWindow();
+                            System.Windows.MessageBox.Show("백업 복구에 실패하였습니다. - [" + ex.Message + "]", "백업 복구 오류");
+                        }));
+                    }
                 });
 
                 tPerformRestoreBackup.Priority = ThreadPriority.Normal;
@@ -283,91 +306,104 @@ namespace iNotePC_v3
 
                 Thread tPerformLoadTask = new Thread(() =>
                 {
-                    string tempPath = Path.Combine(Path.GetTempPath(), "Temp_backup_" + DateTime.Now.ToString("yyyyMMddhhmmss"));
-                    fileManage.MakeDirectory(tempPath);
-                    ZipClass.ExtractZIPFile(strPath, tempPath);
-
-                    //Data file
-                    string sourcePath = tempPath + "\\DataFile";
-                    string destinationPath = CommonPathDefine.strVinePath;
-
-                    if (Directory.Exists(sourcePath))
-                    {
-                        // Only folders under the vine path whose names match subfolders in the
-                        // archive are removed; other existing folders are kept, unlike restore,
-                        // which clears the whole vine path.
-                        foreach (string srcPath in Directory.GetDirectories(sourcePath))
-                        {
-                            string dirName = System.IO.Path.GetFileName(srcPath);
-                            string destPath = Path.Combine(destinationPath, dirName);
-                            fileManage.DeleteDirectory(destPath);
-                        }
-
-                        
-                        foreach (var fileName in Directory.GetFiles(sourcePath))
-                        {
-                            var dest = Path.GetFileName(fileName);
-                            var destFile = Path.Combine(destinationPath, dest);
-
-                            File.Copy(fileName, destFile, true);
-                        }
-                    }
-
-                    bool isResult = false;
-
-                    //DB에 있는 비교본 등록번호의 0000 처리 문제로 에러 Exception처리하였음
                     try
                     {
-                        // A failure here is only logged, so the import continues with whatever
-                        // project list was loaded.
-                        loadPersonalProjectList();
+                        string tempPath = Path.Combine(Path.GetTempPath(), "Temp_backup_" + DateTime.Now.ToString("yyyyMMddhhmmss"));
+                        fileManage.MakeDirectory(tempPath);
+                        ZipClass.ExtractZIPFile(strPath, tempPath);
+
+                        //Data file
+                        string sourcePath = tempPath + "\\DataFile";
+                        string destinationPath = CommonPathDefine.strVinePath;
+
+                        if (Directory.Exists(sourcePath))
+                        {
+                            // Only folders under the vine path whose names match subfolders in the
+                            // archive are removed; other existing folders are kept, unlike restore,
+                            // which clears the whole vine path.
+                            foreach (string srcPath in Directory.GetDirectories(sourcePath))
+                            {
+                                string dirName = System.IO.Path.GetFileName(srcPath);
+                                string destPath = Path.Combine(destinationPath, dirName);
+                                fileManage.DeleteDirectory(destPath);
+                                FileSystem.CopyDirectory(srcPath, destPath, true);
+                            }
+
+                        
+                            foreach (var fileName in Directory.GetFiles(sourcePath))
+                            {
+                                var dest = Path.GetFileName(fileName);
+                                var destFile = Path.Combine(destinationPath, dest);
+
+                                File.Copy(fileName, destFile, true);
+                            }
+                        }
+
+                        bool isResult = false;
+
+                        //DB에 있는 비교본 등록번호의 0000 처리 문제로 에러 Exception처리하였음
+                        try
+                        {
+                            // A failure here is only logged, so the import continues with whatever
+                            // project list was loaded.
+                            loadPersonalProjectList();
+                        }
+                        catch (Exception ex)
+                        {
+                            logger.Error(ex);
+                        }
+
+                        bool IsNoneProject = false;
+
+                        // Invoke blocks until the UI thread runs this, so IsNoneProject is set before
+                        // loadBackupTaskInfo reads it.
+                        this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
+                        {
+                            // Projects are matched on prjEndDate, the same value later stored as
+                            // selectedProjectId.
+                            var list = _viewModel.PersonalProjectList.ToList().FindAll(f => f.ProjectData.prjEndDate == CurrentProjectInfo.prjEndDate);
+                            if (list.Count == 0)
+                            {
+                                IsNoneProject = true;
+                            }
+                        }));
+
+                        isResult = loadBackupTaskInfo(tempPath, IsNoneProject);
+
+                    
+                        if (isResult)
+                        {
+                            this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
+                            {
+                                selectedProjectId = CurrentProjectInfo.prjEndDate;
+                                // After the import, the list is reloaded on the UI thread so it
+                                // includes the imported task.
+                                loadPersonalProjectList();
+
+                                SetProjectListView(_viewModel.PersonalProjectList, AppStatus.Person);
+
+                                // An empty project list also clears the content view.
+                                if (_viewModel.PersonalProjectList.Count <= 0)
+                                {
+                                    ClearContentListView(AppStatus.Person);
+                                }
+
+                                ResultMsgWindow.DrawResultMsgWindow(this, "과제불러오기 완료", "과제불러오기가 정상적으로 처리되었습니다.");
+                            }));
+                        }
+
+                        // The extracted folder is removed whether or not the import reported success.
+                        fileManage.DeleteDirectory(tempPath);
                     }
                     catch (Exception ex)
                     {
                         logger.Error(ex);
-                    }
-
-                    bool IsNoneProject = false;
-
-                    // Invoke blocks until the UI thread runs this, so IsNoneProject is set before
-                    // loadBackupTaskInfo reads it.
-                    this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
-                    {
-                        // Projects are matched on prjEndDate, the same value later stored as
-                        // selectedProjectId.
-                        var list = _viewModel.PersonalProjectList.ToList().FindAll(f => f.ProjectData.prjEndDate == CurrentProjectInfo.prjEndDate);
-                        if (list.Count == 0)
-                        {
-                            IsNoneProject = true;
-                        }
-                    }));
-
-                    isResult = loadBackupTaskInfo(tempPath, IsNoneProject);
-
-                    
-                    if (isResult)
-                    {
                         this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
                         {
-                            selectedProjectId = CurrentProjectInfo.prjEndDate;
-                            // After the import, the list is reloaded on the UI thread so it
-                            // includes the imported task.
-                            loadPersonalProjectList();
-
-                            SetProjectListView(_viewModel.PersonalProjectList, AppStatus.Person);
-
-                            // An empty project list also clears the content view.
-                            if (_viewModel.PersonalProjectList.Count <= 0)
-                            {
-                                ClearContentListView(AppStatus.Person);
-                            }
-
-                            ResultMsgWindow.DrawResultMsgWindow(this, "과제불러오기 완료", "과제불러오기가 정상적으로 처리되었습니다.");
+                            ProgressWindow.HideProgressWindow();
+                            System.Windows.MessageBox.Show("과제 불러오기에 실패하였습니다. - [" + ex.Message + "]", "과제 불러오기 오류");
                         }));
                     }
-
-                    // The extracted folder is removed whether or not the import reported success.
-                    fileManage.DeleteDirectory(tempPath);
                 });
 
                 tPerformLoadTask.Priority = ThreadPriority.Normal;

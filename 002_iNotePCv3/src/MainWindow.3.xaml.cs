@@ -799,8 +799,8 @@ namespace iNotePC_v3
 
         /// <summary>
         /// Saves the current tab and pushes the note and its preserve PDF to the server. It returns
-        /// false only when there is no current tab or a server step fails, so callers can tell
-        /// those two cases apart from a finished upload.
+        /// false only when there is no current tab, a server step fails or an exception is thrown,
+        /// so callers can tell those cases apart from a finished upload.
         /// </summary>
         private bool SaveFileUpload()
         {
@@ -957,6 +957,7 @@ namespace iNotePC_v3
             {
                 logger.Error("Exception msg => " + ex.Message);
                 logger.Error("Exception => " + ex.StackTrace);
+                return false;
             }
 
             return true;

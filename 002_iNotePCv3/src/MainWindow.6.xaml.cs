@@ -771,8 +771,7 @@ namespace iNotePC_v3
                                                     status = serverRequest.GetRequestDownload(SelectedNoteInfo.PreserveFile, SelectedNoteInfo.NoteId, CommonPathDefine.strDownloadPath, ext, ref b);
 
                                                     // A failed preview download shows a message, and the
-                                                    // flow still goes on to insert nothing for the
-                                                    // preview and delete the shared note.
+                                                    // shared note is then kept on the server.
                                                     if (status == (int)CommunicationStatus.SUCCESS)
                                                     {
                                                         if (b) //ev 처리 완료시, 이하 실행.
@@ -796,29 +795,32 @@ namespace iNotePC_v3
                                                         DrawPopupMsg(strErrorCode, strStatusCode, status, null);
                                                 }
 
-                                                //공유노트 삭제
-                                                status = serverRequest.GetRequestDeleteNote(noteList, out String errorCode);
-
-                                                // This is reached only after the local note row was
-                                                // inserted, so a failure at any earlier step leaves
-                                                // the shared note on the server.
-                                                if (status == (int)CommunicationStatus.SUCCESS)
+                                                if (status == (int)CommunicationStatus.SUCCESS && b)
                                                 {
-                                                    // The whole download folder is emptied, not just
-                                                    // this note's files, and only after the last
-                                                    // selected note's server delete succeeds. Downloads
-                                                    // from earlier notes stay there until then, and stay
-                                                    // if the last note fails.
-                                                    if (i == selectedNoteCount - 1)
-                                                    {
-                                                        //다운된 모든 파일 삭제
-                                                        DeleteFilesInDirectory(CommonPathDefine.strDownloadPath);
+                                                    //공유노트 삭제
+                                                    status = serverRequest.GetRequestDeleteNote(noteList, out String errorCode);
 
-                                                        ResultMsgWindow.DrawResultMsgWindow(this, "노트 이동 완료", "노트가 정상적으로 이동되었습니다.");
+                                                    // This is reached only after the local note row was
+                                                    // inserted, so a failure at any earlier step leaves
+                                                    // the shared note on the server.
+                                                    if (status == (int)CommunicationStatus.SUCCESS)
+                                                    {
+                                                        // The whole download folder is emptied, not just
+                                                        // this note's files, and only after the last
+                                                        // selected note's server delete succeeds. Downloads
+                                                        // from earlier notes stay there until then, and stay
+                                                        // if the last note fails.
+                                                        if (i == selectedNoteCount - 1)
+                                                        {
+                                                            //다운된 모든 파일 삭제
+                                                            DeleteFilesInDirectory(CommonPathDefine.strDownloadPath);
+
+                                                            ResultMsgWindow.DrawResultMsgWindow(this, "노트 이동 완료", "노트가 정상적으로 이동되었습니다.");
+                                                        }
                                                     }
+                                                    else
+                                                        DrawPopupMsg(strErrorCode, strStatusCode, status, errorCode);
                                                 }
-                                                else
-                                                    DrawPopupMsg(strErrorCode, strStatusCode, status, errorCode);
                                             }
                                         }
                                     }
@@ -962,20 +964,23 @@ namespace iNotePC_v3
                                                     DrawPopupMsg(strErrorCode, strStatusCode, status, null);
                                             }
 
-                                            //공유노트 삭제
-                                            status = serverRequest.GetRequestDeleteNote(noteList, out String errorCode);
-
-                                            // The download folder is emptied only after the shared
-                                            // note is deleted on the server.
-                                            if (status == (int)CommunicationStatus.SUCCESS)
+                                            if (status == (int)CommunicationStatus.SUCCESS && b)
                                             {
-                                                //다운된 모든 파일 삭제
-                                                DeleteFilesInDirectory(CommonPathDefine.strDownloadPath);
+                                                //공유노트 삭제
+                                                status = serverRequest.GetRequestDeleteNote(noteList, out String errorCode);
 
-                                                ResultMsgWindow.DrawResultMsgWindow(this, "노트 이동 완료", "노트가 정상적으로 이동되었습니다.");
+                                                // The download folder is emptied only after the shared
+                                                // note is deleted on the server.
+                                                if (status == (int)CommunicationStatus.SUCCESS)
+                                                {
+                                                    //다운된 모든 파일 삭제
+                                                    DeleteFilesInDirectory(CommonPathDefine.strDownloadPath);
+
+                                                    ResultMsgWindow.DrawResultMsgWindow(this, "노트 이동 완료", "노트가 정상적으로 이동되었습니다.");
+                                                }
+                                                else
+                                                    DrawPopupMsg(strErrorCode, strStatusCode, status, errorCode);
                                             }
-                                            else
-                                                DrawPopupMsg(strErrorCode, strStatusCode, status, errorCode);
                                         }
                                     }
                                 }

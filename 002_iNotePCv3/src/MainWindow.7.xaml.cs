@@ -603,6 +603,11 @@ namespace iNotePC_v3
                                 // 생성한 노트 파일을 오피스에서 Open 한다. 
                                 OpenOfficeFile(file, currentNoteInfo);
                             }
+                            else
+                            {
+                                logger.Error("Create note failed!! prjid =====> " + CurrentProjectInfo.PrjId);
+                                DrawPopupMsg(strErrorCode, strStatusCode, nResult, null);
+                            }
                         }
                         else
                         {

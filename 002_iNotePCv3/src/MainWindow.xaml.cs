@@ -292,6 +292,10 @@ namespace iNotePC_v3
             introWindow.Owner = this;
             introWindow.Show();
             this.Initialize();
+            if (this.CurrentProjectInfo == null)
+            {
+                return;
+            }
             if (this.isAppLocked)
             {
                 SetMenuLocked();

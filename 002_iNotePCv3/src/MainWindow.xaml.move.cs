@@ -255,13 +255,20 @@ namespace iNotePC_v3
                     if (resultCode == 1)
                     {
                         // Picks the entry whose NoteId matches noteid. If more than one entry
-                        // matches, the last one wins.
+                        // matches, the last one wins. If none does, the move stops here.
+                        bool isFound = false;
                         for (int i = 0; i < sharedNoteInfoList.Count; i++)
                         {
                             if (noteid.Equals(sharedNoteInfoList[i].NoteId))
                             {
                                 SelectedNoteInfo = sharedNoteInfoList[i];
+                                isFound = true;
                             }
+                        }
+                        if (!isFound)
+                        {
+                            logger.Error($"Note not found in shared list!! noteid =====> " + noteid);
+                            return;
                         }
 
                         NoteInfoClass newNote = new NoteInfoClass(SelectedNoteInfo.NoteId, prjid, SelectedNoteInfo.UserName);
@@ -333,12 +340,17 @@ namespace iNotePC_v3
                                                     this.fileManage.FileCopy(System.IO.Path.Combine(CommonPathDefine.strDownloadPath, SelectedNoteInfo.PreserveFile + extension), System.IO.Path.Combine(CommonPathDefine.strVinePath, SelectedNoteInfo.PreserveFile + extension));
                                                 }
                                             }
+                                            else
+                                            {
+                                                return;
+                                            }
                                         }
                                         else
                                         {
-                                            // A failed PDF download shows a popup but does not
-                                            // stop the move. The server delete below still runs.
+                                            // A failed PDF download shows a popup and stops the
+                                            // move, so the note stays on the server.
                                             DrawPopupMsg(this.strErrorCode, this.strStatusCode, resultCode, null);
+                                            return;
                                         }
                                     }
                                     string returnCode;

@@ -206,11 +206,16 @@ namespace iNotePC_v3
                             File.Delete(strUserDocsPath + "\\" + fileName);
                         }
                         //기본값이 삭제된 값이라면, Default로 돌림
-                        if (ReadDefaultDocIndex(type) == selectedDocIndex)
+                        int savedDefaultIndex = ReadDefaultDocIndex(type);
+                        if (savedDefaultIndex == selectedDocIndex)
                         {
                             // The popup is suppressed so that only the deletion message below is
                             // shown.
                             WriteDefaultDocIndex(type, 0, false);
+                        }
+                        else if (savedDefaultIndex > selectedDocIndex)
+                        {
+                            WriteDefaultDocIndex(type, savedDefaultIndex - 1, false);
                         }
                         // The list is rebuilt from the file, so the positions of later entries
                         // shift down by one. The saved default is selected again.

@@ -36,8 +36,13 @@ public partial class NewProjectWindow
             return;
         }
 
-        // Both DatePickers need a date, or the nullable casts throw. Equal dates pass, since only
-        // a start later than the end is rejected.
+        // Both DatePickers need a date. Equal dates pass, since only a start later than the end is
+        // rejected.
+        if (StartDate.SelectedDate == null || EndDate.SelectedDate == null)
+        {
+            MessageBox.Show("시작 날짜와 종료 날짜를 입력하여 주십시오.", "날짜 오류");
+            return;
+        }
         if (DateTime.Compare((DateTime)StartDate.SelectedDate, (DateTime)EndDate.SelectedDate) > 0)
         {
             MessageBox.Show("시작 날짜가 종료 날짜보다 큽니다.", "날짜 오류");

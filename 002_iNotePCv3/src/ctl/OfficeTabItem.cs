@@ -432,6 +432,8 @@ namespace iNotePC_v3.ctl
                         case FileTypeEnum.PowerPoint:
                             axPowerPoint.OpenPresentation(this.correctedCurrentFilename, Microsoft.Office.Core.MsoTriState.msoFalse);
                             break;
+                        default:
+                            return false;
                     }
                 }
 

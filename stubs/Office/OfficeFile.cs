@@ -81,6 +81,8 @@ namespace OfficeStandIn
             process.WaitForInputIdle();
         }
 
+        internal int Handle => process == null ? 0 : process.MainWindowHandle.ToInt32();
+
         internal void Close()
         {
             process?.Kill();

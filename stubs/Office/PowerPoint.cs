@@ -21,6 +21,7 @@ namespace Microsoft.Office.Interop.PowerPoint
 
         public MsoTriState Visible { get; set; } = MsoTriState.msoFalse;
         public Presentations Presentations { get; }
+        public int HWND => window.Handle;
 
         public void Quit()
         {

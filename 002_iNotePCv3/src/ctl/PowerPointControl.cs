@@ -78,18 +78,16 @@ namespace iNotePC_v3.ctl
 
         private IntPtr GetPowerPointAppHandle()
         {
-            // 실행 중인 PowerPoint 프로세스 중 가장 최근 프로세스를 반환
+            // 열린 프레젠테이션 창이 활성화된 PowerPoint 창의 핸들을 반환
             // hack code!!!! 어쨌거나, PowerPoint Interop 을 통해 window handle 을 획득해야 함
-            var latestPowerPoint = Process.GetProcessesByName("POWERPNT").OrderByDescending(p => p.StartTime).FirstOrDefault();
-            // The handle comes from the most recently started POWERPNT process, not from the
-            // presentation. It is Zero when no process runs or when that process has no main
-            // window.
-            if (latestPowerPoint == null)
+            // The handle comes from the PowerPoint instance in use, whose active window is the
+            // presentation window activated just before. It is Zero when there is no instance.
+            if (powerPointApp == null)
             {
                 return IntPtr.Zero;
             }
 
-            return latestPowerPoint.MainWindowHandle; ;
+            return new IntPtr(powerPointApp.HWND);
         }
 
         public void InitializePowerPoint(Panel hostControl)

@@ -80,6 +80,8 @@ namespace iNotePC_v3.Tests
 
             ProjectInfoClass listed = Assert.Single(list.projectList);
             Assert.Equal(("p1", "RN-01", "연구과제", "kim", "진행"), (listed.PrjId, listed.PrjCode, listed.Title, listed.ManagerId, listed.StatusDesc));
+            // Choosing the project makes a clone of it the current one, which keeps its manager
+            Assert.Equal("kim", ((ProjectInfoClass)listed.Clone()).ManagerId);
         }
 
         [Fact]

@@ -160,8 +160,8 @@ namespace iNotePC_v3.data
         }
 
         /// <summary>
-        /// Copies every field except lockFlag and ManagerId, which stay null in the copy. Returns
-        /// object, so callers must cast.
+        /// Copies every field, including lockFlag and ManagerId. Returns object, so callers must
+        /// cast.
         /// </summary>
         public object Clone()
         {
@@ -187,6 +187,8 @@ namespace iNotePC_v3.data
                 AutoPolicy = this.AutoPolicy,
                 BusinessName = this.BusinessName,
                 ManagerName = this.ManagerName,
+                ManagerId = this.ManagerId,
+                lockFlag = this.lockFlag,
                 StorageId = this.StorageId,
                 LockerId = this.LockerId,
                 LockerName = this.LockerName,

@@ -748,7 +748,7 @@ namespace iNotePC_v3
 
         void SharedNoteDataGrid_MouseLeftButtonUp(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
-            selectedNoteCount = NoteDataGrid.SelectedItems.Count;
+            selectedNoteCount = SharedNoteDataGrid.SelectedItems.Count;
 
             if (e.ClickCount > 1)
             {
@@ -761,14 +761,14 @@ namespace iNotePC_v3
                 return;
             }
 
-            selectedNoteIndex = NoteDataGrid.SelectedIndex;
+            selectedNoteIndex = SharedNoteDataGrid.SelectedIndex;
             if (selectedNoteIndex == -1)
             {
                 logger.Debug("선택된 노트가 없음[-1]");
                 return;
             }
 
-            NoteInfo noteInfo = NoteDataGrid.Items[selectedNoteIndex] as NoteInfo;
+            NoteInfo noteInfo = SharedNoteDataGrid.Items[selectedNoteIndex] as NoteInfo;
 
             int noteResult = (int)EnumTypes.SERVER_SUCCESS;
             
@@ -843,7 +843,7 @@ namespace iNotePC_v3
             else
             {
                 // 컴파일 에러로 인해 작성한 코드
-                imgPath = ((System.Windows.Media.Imaging.BitmapFrame)img.Source).Decoder.ToString().Replace("enable", "hover");
+                imgPath = img.Source.ToString().Replace("enable", "hover");
             }
             img.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(imgPath, UriKind.RelativeOrAbsolute));
         }
@@ -861,7 +861,7 @@ namespace iNotePC_v3
             else
             {
                 // 컴파일 에러로 인해 작성한 코드
-                imgPath = ((System.Windows.Media.Imaging.BitmapFrame)img.Source).Decoder.ToString().Replace("hover", "enable");
+                imgPath = img.Source.ToString().Replace("hover", "enable");
             }
             img.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(imgPath, UriKind.RelativeOrAbsolute));
         }

@@ -221,7 +221,7 @@ namespace iNotePC_v3.util
                 if ((type = Type.GetTypeFromProgID("ADOX.Catalog")) != null)
                 {
                     object Catalog = Activator.CreateInstance(type);
-                    Catalog.GetType().InvokeMember("Create", BindingFlags.InvokeMethod, null, Catalog, new object[] { "Provider=Microsoft.Jet.OLEDB.4.0" + ";Data Source=" + strConnString + ";" });
+                    Catalog.GetType().InvokeMember("Create", BindingFlags.InvokeMethod, null, Catalog, new object[] { "Provider=Microsoft.Jet.OLEDB.4.0" + ";Data Source=" + fileName + ";Jet OLEDB:Database Password=" + strPassword + ";" });
 
                     Marshal.FinalReleaseComObject(Catalog); // Closes the db
                     Catalog = null;
@@ -2605,6 +2605,7 @@ namespace iNotePC_v3.util
                 #endregion
 
                 #region 노트 정보 Update 하기
+                dbBkDataReader.Close();
                 dbBkCommand.CommandText = "SELECT * FROM note_info";
                 dbBkDataReader = dbBkCommand.ExecuteReader();
 
@@ -2647,6 +2648,7 @@ namespace iNotePC_v3.util
                 #endregion
 
                 #region 첨부 파일 Update 하기 
+                dbBkDataReader.Close();
                 dbBkCommand.CommandText = "SELECT * FROM file_info";
                 dbBkDataReader = dbBkCommand.ExecuteReader();
 
@@ -2687,6 +2689,7 @@ namespace iNotePC_v3.util
                 #region 결재정보를 Update 하기
                 // Sign rows are restored last. Their NOTE_ID is copied as it is, with no check
                 // that the note exists in the current database.
+                dbBkDataReader.Close();
                 dbBkCommand.CommandText = "SELECT * FROM sign_info";
                 dbBkDataReader = dbBkCommand.ExecuteReader();
 
@@ -2732,7 +2735,10 @@ namespace iNotePC_v3.util
             {
                 // Runs on every outcome so the backup file is released. CloseBkDB then closes the
                 // command and connection as well.
-                dbBkDataReader.Close();
+                if (dbBkDataReader != null)
+                {
+                    dbBkDataReader.Close();
+                }
                 CloseBkDB();
             }
 

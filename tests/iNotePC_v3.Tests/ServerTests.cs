@@ -113,6 +113,33 @@ namespace iNotePC_v3.Tests
         }
 
         [Fact]
+        public void MainAppDownload_OfAFileSentWithoutALength_SavesIt()
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            string chunkedUrl = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+            probe.Stop();
+            HttpListener listener = new HttpListener();
+            listener.Prefixes.Add(chunkedUrl);
+            listener.Start();
+            byte[] bytes = { 0x25, 0x50, 0x44, 0x46 };
+            // A server that streams the file sends it chunked, with no Content-Length
+            listener.BeginGetContext(ar =>
+            {
+                HttpListenerResponse response = listener.EndGetContext(ar).Response;
+                response.ContentType = "application/download";
+                response.SendChunked = true;
+                response.OutputStream.Write(bytes, 0, bytes.Length);
+                response.Close();
+            }, null);
+            string saved = Path.Combine(dir, "p1.pdf");
+
+            Assert.Equal("success", new HttpClass().GetWebRequestDownload(chunkedUrl, "{\"fileId\":\"p1\"}", saved));
+            Assert.Equal(bytes, File.ReadAllBytes(saved));
+            listener.Stop();
+        }
+
+        [Fact]
         public void MainApp_Timestamp_GetsItsPdfBackWithTheStandInsTimeWrittenOnIt()
         {
             string path = Path.Combine(dir, "보존.pdf");

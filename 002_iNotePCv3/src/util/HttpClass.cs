@@ -136,6 +136,7 @@ namespace iNotePC_v3.util
                     logger.Error("Status Code : " + ((int)((HttpWebResponse)wex.Response).StatusCode).ToString());
                     logger.Error("Status Description : " + ((HttpWebResponse)wex.Response).StatusDescription);
                     strStatusCode = ((int)((HttpWebResponse)wex.Response).StatusCode).ToString();
+                    wex.Response.Close();
                 }
                 else
                 {
@@ -521,7 +522,7 @@ namespace iNotePC_v3.util
                 Encoding encoding = Encoding.UTF8;
                 byte[] postBytes = encoding.GetBytes(post);
                 webRequest.Method = "POST";
-                webRequest.ContentType = "application/x-www/form-urlencoded";
+                webRequest.ContentType = "application/x-www-form-urlencoded";
                 webRequest.ContentLength = postBytes.Length;
                 webRequest.UserAgent = UserAgentName;
                 System.IO.Stream postStream;
@@ -560,7 +561,7 @@ namespace iNotePC_v3.util
             {
                 byte[] postBytes = Encoding.UTF8.GetBytes(post);
                 webRequest.Method = "POST";
-                webRequest.ContentType = "application/x-www/form-urlencoded";
+                webRequest.ContentType = "application/x-www-form-urlencoded";
                 webRequest.ContentLength = postBytes.Length;
                 webRequest.UserAgent = UserAgentName;
                 // This runs outside the try, so a failure to send the body throws to the caller
@@ -766,10 +767,10 @@ namespace iNotePC_v3.util
                         // callers must tell the two apart by value.
                         if (webRes.ContentType.Contains("application/download"))
                         {
-                            // The buffer is sized from the declared Content-Length. The loop ends
-                            // when Read returns 0, and each pass writes only the bytes actually
-                            // read.
-                            byte[] buffer = new byte[webRes.ContentLength];
+                            // The buffer is sized from the declared Content-Length when it is
+                            // positive. The loop ends when Read returns 0, and each pass writes only
+                            // the bytes actually read.
+                            byte[] buffer = new byte[webRes.ContentLength > 0 ? webRes.ContentLength : 4096];
                             int bytesRead = 0;
                             int recieved = 0;
                             using (Stream stream = webRes.GetResponseStream())
@@ -910,7 +911,7 @@ namespace iNotePC_v3.util
                         // string.
                         if (webRes.ContentType.Equals("application/download"))
                         {
-                            byte[] buffer = new byte[webRes.ContentLength];
+                            byte[] buffer = new byte[webRes.ContentLength > 0 ? webRes.ContentLength : 4096];
                             int bytesRead = 0;
                             using (Stream stream = webRes.GetResponseStream())
                             {

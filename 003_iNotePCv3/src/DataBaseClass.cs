@@ -220,7 +220,7 @@ namespace iNotePC_v3 {
                 if (objClassType != null) {
                     object adox = Activator.CreateInstance(objClassType);
                     adox.GetType().InvokeMember("Create", BindingFlags.InvokeMethod, null, adox,
-                                                new object[] { "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + connstr + ";" });
+                                                new object[] { "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + fileName + ";Jet OLEDB:Database Password=" + strPassword + ";" });
 
                     // The COM catalog is released at once so it does not keep a handle on the new
                     // database file.
@@ -265,7 +265,7 @@ namespace iNotePC_v3 {
 
             logger.Debug("============ ExistTable Ended ============");
 
-            return dt.Rows.Count;
+            return dt == null ? 0 : dt.Rows.Count;
         }
 
         //==========================================================
@@ -836,8 +836,8 @@ namespace iNotePC_v3 {
                         cmd.Connection = conn;
 
                         //Insert 부분 
-                        cmd.CommandText = "INSERT into sign_info (NOTE_ID, SIGN_DATE, SIGNER_NAME, INSPECT_DATE, INSPECTOR_NAME) " +
-                                            "values (@NOTE_ID, @SIGN_DATE, @SIGNER_NAME, @INSPECT_DATE, @INSPECTOR_NAME)";
+                        cmd.CommandText = "INSERT into sign_info (NOTE_ID, REQ_DATE, SIGN_DATE, SIGNER_NAME, INSPECT_DATE, INSPECTOR_NAME) " +
+                                            "values (@NOTE_ID, @REQ_DATE, @SIGN_DATE, @SIGNER_NAME, @INSPECT_DATE, @INSPECTOR_NAME)";
 
                         cmd.Parameters.AddWithValue("@NOTE_ID", signInfo.NoteId);
                         cmd.Parameters.AddWithValue("@REQ_DATE", signInfo.ReqDate);
@@ -2847,6 +2847,7 @@ namespace iNotePC_v3 {
                 
                 // Tables are restored in the order project, note, file, sign. user_info and
                 // inspector_info are not copied from the backup.
+                dbBkDataReader.Close();
                 dbBkCommand.CommandText = "SELECT * FROM note_info";
 
                 dbBkDataReader = dbBkCommand.ExecuteReader();
@@ -2919,6 +2920,7 @@ namespace iNotePC_v3 {
                     }
                 }
 
+                dbBkDataReader.Close();
                 dbBkCommand.CommandText = "SELECT * FROM file_info";
 
                 dbBkDataReader = dbBkCommand.ExecuteReader();
@@ -2955,6 +2957,7 @@ namespace iNotePC_v3 {
                     }
                 }
 
+                dbBkDataReader.Close();
                 dbBkCommand.CommandText = "SELECT * FROM sign_info";
 
                 dbBkDataReader = dbBkCommand.ExecuteReader();
@@ -2967,8 +2970,8 @@ namespace iNotePC_v3 {
                             cmd.Connection = conn;
 
                             //Insert 부분 
-                            cmd.CommandText = "INSERT into sign_info (NOTE_ID, SIGN_DATE, SIGNER_NAME, INSPECT_DATE, INSPECTOR_NAME) " +
-                                                "values (@NOTE_ID, @SIGN_DATE, @SIGNER_NAME, @INSPECT_DATE, @INSPECTOR_NAME)";
+                            cmd.CommandText = "INSERT into sign_info (NOTE_ID, REQ_DATE, SIGN_DATE, SIGNER_NAME, INSPECT_DATE, INSPECTOR_NAME) " +
+                                                "values (@NOTE_ID, @REQ_DATE, @SIGN_DATE, @SIGNER_NAME, @INSPECT_DATE, @INSPECTOR_NAME)";
 
                             while (dbBkDataReader.Read()) {
                                 cmd.Parameters.AddWithValue("@NOTE_ID", dbBkDataReader[0].ToString());
@@ -2999,7 +3002,9 @@ namespace iNotePC_v3 {
             finally {
                 // The backup reader and connection are closed on every path, so ConnectionBkDB
                 // must be called again before another recovery.
-                dbBkDataReader.Close();
+                if (dbBkDataReader != null) {
+                    dbBkDataReader.Close();
+                }
                 CloseBkDB();
             }
 

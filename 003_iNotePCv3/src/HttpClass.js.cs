@@ -121,6 +121,7 @@ namespace iNotePC_v3
                     logger.Error("Status Code : " + ((int)((HttpWebResponse)wex.Response).StatusCode).ToString());
                     logger.Error("Status Description : " + ((HttpWebResponse)wex.Response).StatusDescription);
                     strStatusCode = ((int)((HttpWebResponse)wex.Response).StatusCode).ToString();
+                    wex.Response.Close();
                 }
                 else
                 {
@@ -548,7 +549,7 @@ namespace iNotePC_v3
             {
                 byte[] postBytes = Encoding.UTF8.GetBytes(post);
                 webRequest.Method = "POST";
-                webRequest.ContentType = "application/x-www/form-urlencoded";
+                webRequest.ContentType = "application/x-www-form-urlencoded";
                 webRequest.ContentLength = postBytes.Length;
                 webRequest.UserAgent = "INOTE";
                 using (Stream postStream = webRequest.GetRequestStream())
@@ -758,7 +759,7 @@ namespace iNotePC_v3
                         {
                             // The buffer length comes from the response ContentLength; the loop
                             // keeps reading until Read returns 0.
-                            byte[] buf = new byte[httpWResponse.ContentLength];
+                            byte[] buf = new byte[httpWResponse.ContentLength > 0 ? httpWResponse.ContentLength : 4096];
                             int offset = 0, len;
 
                             using (Stream stream = httpWResponse.GetResponseStream())
@@ -944,7 +945,7 @@ namespace iNotePC_v3
                         // as text and filePath is left untouched.
                         if (httpWResponse.ContentType.Equals("application/download"))
                         {
-                            byte[] buf = new byte[httpWResponse.ContentLength];
+                            byte[] buf = new byte[httpWResponse.ContentLength > 0 ? httpWResponse.ContentLength : 4096];
                             int offset = 0, len;
 
                             using (Stream stream = httpWResponse.GetResponseStream())

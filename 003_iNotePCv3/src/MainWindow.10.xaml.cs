@@ -575,6 +575,8 @@ namespace iNotePC_v3
                 {
                     Thread subThread = new Thread(delegate ()
                     {
+                        try
+                        {
                         // Each export is skipped when its file id is blank, even if the box is
                         // ticked.
                         if (checkbox1 && !string.IsNullOrWhiteSpace(SelectedNoteInfo.NoteFile))
@@ -658,6 +660,17 @@ namespace iNotePC_v3
                         }));
 
                         this.logger.Debug("============ DownloadNote Thread Ended ============");
+                        }
+                        catch (Exception ex)
+                        {
+                            logger.Error("Exception msg => " + ex.Message);
+                            logger.Error("Exception => " + ex.StackTrace);
+                            this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(
+                            delegate ()
+                            {
+                                pWindow.Hide();
+                            }));
+                        }
                     });
 
                     subThread.Start();

@@ -691,12 +691,12 @@ namespace iNotePC_v3
                     MakeDirectory(tempPath);
 
                     // AllDialogs shows the shell copy progress and conflict prompts from this
-                    // worker thread. If the user cancels, CopyDirectory throws outside the inner
-                    // try, so pWindow stays visible.
-                    Microsoft.VisualBasic.FileIO.FileSystem.CopyDirectory(strBackupPath, tempPath, Microsoft.VisualBasic.FileIO.UIOption.AllDialogs);
-
+                    // worker thread. If the user cancels, CopyDirectory throws into the catch
+                    // below, which hides pWindow.
                     try
                     {
+                        Microsoft.VisualBasic.FileIO.FileSystem.CopyDirectory(strBackupPath, tempPath, Microsoft.VisualBasic.FileIO.UIOption.AllDialogs);
+
                         ZipClass.CreateZIPFile(tempPath, fileName);
 
                         DeleteDirectory(tempPath);
@@ -788,7 +788,26 @@ namespace iNotePC_v3
                     tempPath = Path.Combine(Path.GetTempPath(), "Temp_backup_" + DateTime.Now.ToString("yyyyMMddhhmmss"));
                     MakeDirectory(tempPath);
 
-                    ZipClass.ExtractZIPFile(strPath, tempPath);
+                    try
+                    {
+                        ZipClass.ExtractZIPFile(strPath, tempPath);
+                    }
+                    catch (Exception ex)
+                    {
+                        logger.Error("[Error] Backup extract failed!!", ex);
+                    }
+
+                    if (!File.Exists(tempPath + @"\DB\NoteData.accdb"))
+                    {
+                        db.InitDB();
+                        DeleteDirectory(tempPath);
+                        this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(delegate ()
+                        {
+                            pWindow.Hide();
+                            MessageBox.Show("존재하지 않거나 잘못 된 경로입니다.", "파일 오류");
+                        }));
+                        return;
+                    }
 
                     // The archive layout is expected to be DataFile\ for note files and
                     // DB\NoteData.accdb for the database, which mirrors the folder that
@@ -797,9 +816,8 @@ namespace iNotePC_v3
                     string dst = strVinePath;
                     string tmp, tmps;
 
-                    // Current data and note files are wiped before the archive contents are
-                    // checked. If the zip has no DataFile or DB folder, the app is left with empty
-                    // folders.
+                    // Current data and note files are wiped once the archive is known to hold a
+                    // database. If the zip has no DataFile folder, the note folder is left empty.
                     DeleteDirectory(strDataPath);
                     DeleteDirectory(strVinePath);
                     MakeDirectory(strDataPath);
@@ -1131,9 +1149,9 @@ namespace iNotePC_v3
                     }
                     else
                     {
-                        // On a failed open this closes the live database, not the import one. The
-                        // success message below is still shown afterwards.
-                        db.CloseDB();
+                        // On a failed open this closes the import database. The success message
+                        // below is still shown afterwards.
+                        dbImport.CloseDB();
                         DeleteDirectory(strDataFilePath);
 
                         MessageBox.Show("존재하지 않거나 잘못 된 경로입니다.", "파일 오류");

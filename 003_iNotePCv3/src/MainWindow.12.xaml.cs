@@ -436,17 +436,26 @@ namespace iNotePC_v3
 
                                 // Here preserve files are included and bBackup is false, so files
                                 // get the date_author prefix.
-                                ExportFileList(expNoteList, tempPath, true, false);
+                                try
+                                {
+                                    ExportFileList(expNoteList, tempPath, true, false);
 
-                                string id = System.IO.Path.GetFileName(path);
-                                ZipClass.CreateZIPFile(tempPath, System.IO.Path.Combine(outputPath, id));
+                                    string id = System.IO.Path.GetFileName(path);
+                                    ZipClass.CreateZIPFile(tempPath, System.IO.Path.Combine(outputPath, id));
 
-                                // Unlike the backup path, there is no catch around the zip and
-                                // cleanup inside the worker. A failure here ends the thread before
-                                // the progress window is hidden.
-                                DeleteDirectory(tempPath);
+                                    // As in the backup path, a failure in the zip or cleanup is
+                                    // caught inside the worker and the progress window is still
+                                    // hidden below.
+                                    DeleteDirectory(tempPath);
 
-                                Process.Start(outputPath);
+                                    Process.Start(outputPath);
+                                }
+                                catch (Exception ex)
+                                {
+                                    MessageBox.Show("과제 내보내기에 실패하였습니다. - [" + ex.Message + "]", "과제 내보내기 실패");
+
+                                    logger.Error("[Error] Content export failed!!", ex);
+                                }
                             }
                         }
 

@@ -346,9 +346,8 @@ namespace iNotePC_v3
 
                         NoteModifyWindow msgWindow = new NoteModifyWindow();
                         msgWindow.Owner = this;
-                        // This shared branch passes SelectedPreserveFileInfo.Name, which this path
-                        // does not refresh. The value comes from the last personal-folder lookup.
-                        msgWindow.SetNoteData(SelectedNoteInfo, CurrentProjectInfo.Title, SelectedPreserveFileInfo.Name);
+                        // This shared branch passes PdfFileName, as the shared info view does.
+                        msgWindow.SetNoteData(SelectedNoteInfo, CurrentProjectInfo.Title, SelectedNoteInfo.PdfFileName);
                         msgWindow.ShowDialog();
                     }
                     else {
@@ -495,7 +494,7 @@ namespace iNotePC_v3
 
                         NoteModifyWindow msgWindow = new NoteModifyWindow();
                         msgWindow.Owner = this;
-                        msgWindow.SetNoteData(SelectedNoteInfo, CurrentProjectInfo.Title, SelectedPreserveFileInfo.Name);
+                        msgWindow.SetNoteData(SelectedNoteInfo, CurrentProjectInfo.Title, SelectedNoteInfo.PdfFileName);
                         msgWindow.ShowDialog();
                     }
                     else {

@@ -565,6 +565,11 @@ namespace iNotePC_v3
         {
             NoteInfo noteitem;
 
+            if (notelistView.Items.Count == 0)
+            {
+                return;
+            }
+
             // Arrow keys move selectedNoteIndex, not ListView.SelectedIndex. The highlight and the
             // details follow that index, clamped at 0 on the way up.
             if (e.Key == Key.Up)
@@ -581,7 +586,7 @@ namespace iNotePC_v3
                 noteitem.color = "#FFCBE8F6";
                 // The list is refreshed only when the note loads, so a failed read leaves the new
                 // highlight unpainted until the next refresh.
-                if (GetNoteInfo(ref SelectedNoteInfo, ref SelectedPreserveFileInfo, selectedNoteId))
+                if (LoadSelectedNoteInfo())
                 {
                     SetNoteDetailInfo(SelectedNoteInfo, ref SelectedPreserveFileInfo);
                     notelistView.Items.Refresh();
@@ -599,12 +604,37 @@ namespace iNotePC_v3
                 noteitem = (NoteInfo)notelistView.Items[selectedNoteIndex];
                 selectedNoteId = noteitem.Uid;
                 noteitem.color = "#FFCBE8F6";
-                if (GetNoteInfo(ref SelectedNoteInfo, ref SelectedPreserveFileInfo, selectedNoteId))
+                if (LoadSelectedNoteInfo())
                 {
                     SetNoteDetailInfo(SelectedNoteInfo, ref SelectedPreserveFileInfo);
                     notelistView.Items.Refresh();
                 }
             }
+        }
+        private bool LoadSelectedNoteInfo()
+        {
+            if (CurFolderStatus == FolderStatus.Local)
+            {
+                return GetNoteInfo(ref SelectedNoteInfo, ref SelectedPreserveFileInfo, selectedNoteId);
+            }
+
+            List<string> noteIds = new List<string>();
+            noteIds.Add(selectedNoteId);
+            int ret = getRequestNoteInfo(noteIds, CurrentProjectInfo.PrjId, false);
+            if (ret != (int)ConstantsInfo.ResultStatus.Success)
+            {
+                DrawPopupMsg(strErrorCode, strStatusCode, ret);
+                return false;
+            }
+
+            for (int i = 0; i < sharedNoteInfoList.Count; i++)
+            {
+                if (selectedNoteId.Equals(sharedNoteInfoList[i].NoteId))
+                {
+                    SelectedNoteInfo = sharedNoteInfoList[i];
+                }
+            }
+            return true;
         }
         private void notelistView_KeyDown(object sender, KeyEventArgs e)
         {

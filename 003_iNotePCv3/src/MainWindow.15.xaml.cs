@@ -209,6 +209,17 @@ namespace iNotePC_v3
 
                         return false;
                     }
+                    finally
+                    {
+                        if (pPresentation != null)
+                            pPresentation.Close();
+
+                        if (pApplication != null && pApplication.Presentations.Count == 0)
+                            pApplication.Quit();
+
+                        ReleaseComObject(pPresentation);
+                        ReleaseComObject(pApplication);
+                    }
                 }
             }
             catch (Exception e)

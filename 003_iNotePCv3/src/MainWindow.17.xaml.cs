@@ -27,6 +27,7 @@ namespace iNotePC_v3
             string fileFullPath;
             int iResult;
             bool bResult;
+            bool bDone = false;
 
             string srcPath, tgtPath;
             // Source and target are the same file, the note's PDF in the temp folder named after
@@ -50,6 +51,7 @@ namespace iNotePC_v3
                 {
                     // This overwrites the bResult returned by the timestamp call.
                     bResult = this.SaveFileUpload();
+                    bDone = bResult;
                     if (bResult)
                     {
                         List<string> noteIds = new List<string>();
@@ -98,7 +100,8 @@ namespace iNotePC_v3
                 this.pWindow.Hide();
 
                 //검인이 완료되었습니다.
-                this.DrawResultMsgWindow("인증 받기 완료", "인증이 정상적으로 처리되었습니다.");
+                if (bDone)
+                    this.DrawResultMsgWindow("인증 받기 완료", "인증이 정상적으로 처리되었습니다.");
             });
 
 

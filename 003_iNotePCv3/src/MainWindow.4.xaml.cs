@@ -980,11 +980,18 @@ namespace iNotePC_v3
                 catch (Exception ex)
                 {
                     // A single retry after another collection. If this second delete throws, the
-                    // exception leaves the catch block and the log lines below are not written.
-                    GC.Collect();
-                    GC.WaitForPendingFinalizers();
-                    FileInfo info = new FileInfo(path);
-                    info.Delete();
+                    // exception is logged and not passed on to the caller.
+                    try
+                    {
+                        GC.Collect();
+                        GC.WaitForPendingFinalizers();
+                        FileInfo info = new FileInfo(path);
+                        info.Delete();
+                    }
+                    catch (Exception retryEx)
+                    {
+                        logger.Error("FileDelete retry failed!! Message => " + retryEx.Message);
+                    }
 
                     logger.Error("FileDelete failed!! Message => " + ex.Message);
                     logger.Error("FileDelete failed!! Message => " + ex.StackTrace);

@@ -277,14 +277,21 @@ namespace iNotePC_v3
                     if (iStatus == 1)
                     {
                         // The loop does not break, so if the id appears more than once the last
-                        // match wins. If it is not found, SelectedNoteInfo keeps its previous
-                        // value.
+                        // match wins. If it is not found, the move stops here.
+                        bool bFound = false;
                         for (int i = 0; i < sharedNoteInfoList.Count; i++)
                         {
                             if (noteid.Equals(sharedNoteInfoList[i].NoteId))
                             {
                                 SelectedNoteInfo = sharedNoteInfoList[i];
+                                bFound = true;
                             }
+                        }
+
+                        if (!bFound)
+                        {
+                            logger.Error("Note not found in shared list!! noteid =====> " + noteid);
+                            return;
                         }
 
                         StructNoteInfo note = new StructNoteInfo(SelectedNoteInfo.NoteId, prjid, SelectedNoteInfo.UserName);
@@ -330,8 +337,8 @@ namespace iNotePC_v3
                                     }
 
 
-                                    // A failed PDF download shows a popup but does not stop the
-                                    // move. The server-side delete below still runs.
+                                    // A failed PDF download shows a popup and stops the move
+                                    // before the server-side delete below.
                                     if (!string.IsNullOrWhiteSpace(SelectedNoteInfo.PreserveFile))
                                     {
                                         logger.Debug("PreserveFile =====> " + SelectedNoteInfo.PreserveFile);
@@ -358,6 +365,7 @@ namespace iNotePC_v3
                                         else
                                         {
                                             DrawPopupMsg(strErrorCode, strStatusCode, iStatus);
+                                            return;
                                         }
                                     }
 

@@ -682,6 +682,7 @@ namespace iNotePC_v3
                                                 // extension that the record describes.
                                                 FileCopy(System.IO.Path.Combine(strDownloadPath, SelectedNoteInfo.NoteFile + contentType), System.IO.Path.Combine(strVinePath, noteinfoData.NoteFile + contentType));
 
+                                                bool bPreserveOk = true;
                                                 if (!string.IsNullOrWhiteSpace(SelectedNoteInfo.PreserveFile))
                                                 {
                                                     logger.Debug("PreserveFile =====> " + SelectedNoteInfo.PreserveFile);
@@ -691,10 +692,10 @@ namespace iNotePC_v3
                                                     // after the copy above.
                                                     contentType = ".pdf";
 
-                                                    // A failed PDF download only shows a popup. The
-                                                    // shared note is still deleted below, and the main
-                                                    // file and note record stay local.
+                                                    // A failed PDF download keeps the shared note, and
+                                                    // the main file and note record stay local.
                                                     nRet = getRequestDownload(SelectedNoteInfo.PreserveFile, SelectedNoteInfo.NoteId, strDownloadPath, contentType, ref result);
+                                                    bPreserveOk = (nRet == (int)APIDefines.APIReturn.SUCCESS && result);
                                                     if (nRet == (int)APIDefines.APIReturn.SUCCESS)
                                                     {
                                                         if (result)
@@ -722,21 +723,24 @@ namespace iNotePC_v3
                                                 // The shared note is deleted only after the local
                                                 // records and copies exist. If the delete fails, the
                                                 // note remains in both places.
-                                                nRet = getRequestDeleteNote(listnoteid);
-                                                if (nRet == (int)APIDefines.APIReturn.SUCCESS)
+                                                if (bPreserveOk)
                                                 {
-                                                    if (i == selectedNoteCount - 1)
+                                                    nRet = getRequestDeleteNote(listnoteid);
+                                                    if (nRet == (int)APIDefines.APIReturn.SUCCESS)
                                                     {
-                                                        // The download folder is emptied only after the last
-                                                        // note's delete succeeds. Files from earlier notes
-                                                        // stay there until then.
-                                                        DeleteFilesInDirectory(strDownloadPath);
-                                                        DrawResultMsgWindow("노트 이동 완료", "노트가 정상적으로 이동되었습니다.");
+                                                        if (i == selectedNoteCount - 1)
+                                                        {
+                                                            // The download folder is emptied only after the last
+                                                            // note's delete succeeds. Files from earlier notes
+                                                            // stay there until then.
+                                                            DeleteFilesInDirectory(strDownloadPath);
+                                                            DrawResultMsgWindow("노트 이동 완료", "노트가 정상적으로 이동되었습니다.");
+                                                        }
                                                     }
-                                                }
-                                                else
-                                                {
-                                                    DrawPopupMsg(strErrorCode, strStatusCode, nRet);
+                                                    else
+                                                    {
+                                                        DrawPopupMsg(strErrorCode, strStatusCode, nRet);
+                                                    }
                                                 }
                                             }
                                         }

@@ -374,14 +374,14 @@ namespace iNotePC_v3
             this.des = new DesClass("DES_KEY_PLACEHOLDER");
 
             this.db = new DataBaseClass();
-            // If the database fails to start, Close is called but Initialize keeps going. Since
-            // this runs from the constructor before InitializeComponent, code after this point
-            // still runs against a possibly unusable db.
+            // If the database fails to start, the window is closed and the program exits, so
+            // nothing after this point runs against an unusable db.
             if (!this.db.InitDB())
             {
                 System.Windows.MessageBox.Show("데이터 베이스 연동에 실패하였습니다. 관리자에게 문의 바랍니다.", "DB 오류");
                 logger.Error("[Error] Database init failed!!");
                 this.Close();
+                Environment.Exit(0);
             }
 
             this.web = new HttpClass();

@@ -637,8 +637,11 @@ namespace iNotePC_v3
                                     process.StartInfo = p;
                                     process.Start();
                                     process.WaitForExit();
+                                    result = process.ExitCode == 0;
                                     process.Close();
 
+                                    if (result)
+                                    {
                                     var info = new StructFileInfo(CurrentNoteInfo.PreserveFile, CurrentNoteInfo.PrjId);
                                     info.ContentType = ".pdf";
                                     info.Name = CurrentNoteInfo.NoteTitle + info.ContentType;
@@ -657,6 +660,12 @@ namespace iNotePC_v3
                                         GetNoteLIst(CurrentProjectInfo.PrjId, AppStatus.Person);
                                         SetNoteDetailInfo(CurrentNoteInfo, ref CurrentPreserveFileInfo);
                                     }));
+                                    }
+                                    else
+                                    {
+                                        MessageBox.Show("보존 파일(PDF) 생성에 실패하였습니다.", "파일 생성 실패");
+                                        CurrentNoteInfo.PreserveFile = "";
+                                    }
                                 }
                             }
                             else
@@ -731,8 +740,11 @@ namespace iNotePC_v3
                                     process.StartInfo = p;
                                     process.Start();
                                     process.WaitForExit();
+                                    result = process.ExitCode == 0;
                                     process.Close();
 
+                                    if (result)
+                                    {
                                     var info = new StructFileInfo(CurrentNoteInfo.PreserveFile, CurrentNoteInfo.PrjId);
                                     info.ContentType = ".pdf";
                                     info.Name = CurrentNoteInfo.NoteTitle + info.ContentType;
@@ -763,6 +775,12 @@ namespace iNotePC_v3
                                             }
                                         }
                                     }));
+                                    }
+                                    else
+                                    {
+                                        MessageBox.Show("보존 파일(PDF) 생성에 실패하였습니다.", "파일 생성 실패");
+                                        CurrentNoteInfo.PreserveFile = "";
+                                    }
                                 }
                             }
                             else
@@ -914,7 +932,7 @@ namespace iNotePC_v3
                                 string param;
                                 if (type == 0)
                                 {
-                                    var filePath = strVinePath + "\\" + CurrentNoteInfo.PreserveFile + ".pdf";
+                                    var filePath = strTempPath + "\\" + CurrentNoteInfo.PreserveFile + ".pdf";
                                     var exe = string.Format("\"{0}\"", strJarFileName);
                                     var escapeArgs01 = string.Format("\"{0}\"", filePath);
                                     var escapeArgs02 = string.Format("\"{0}\"", sigPath);

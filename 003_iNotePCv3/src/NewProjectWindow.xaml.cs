@@ -36,6 +36,12 @@ namespace iNotePC_v3
                 return;
             }
 
+            if (!this.StartDate.SelectedDate.HasValue || !this.EndDate.SelectedDate.HasValue)
+            {
+                MessageBox.Show("시작 날짜와 종료 날짜를 선택하여 주십시오.", "날짜 오류");
+                return;
+            }
+
             // A start and end on the same day pass. Only a start after the end is rejected.
             if (DateTime.Compare(this.StartDate.SelectedDate.Value, this.EndDate.SelectedDate.Value) > 0)
             {

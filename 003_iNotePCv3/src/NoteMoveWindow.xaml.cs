@@ -106,7 +106,7 @@ namespace iNotePC_v3
                 itemsPerson.Add(new ComboBoxItem() { name = "공용폴더", value = "2" });
             }
 
-            if(this.listShared.Count > 0)
+            if((type == 0 ? this.listShared : this.listPerson).Count > 0)
             {
                 comboBoxShared.IsEnabled = true;
             }

@@ -66,9 +66,9 @@ namespace iNotePC_v3
                 MessageBox.Show("과제명을 입력하여 주십시오.", "과제명 오류");
                 return;
             }
-            // Throws if either date picker has no date, because SelectedDate.Value is read without
-            // a null check.
-            if (DateTime.Compare(StartDate.SelectedDate.Value, EndDate.SelectedDate.Value) > 0)
+            // The order of the dates is compared only when both date pickers have a date.
+            if (StartDate.SelectedDate.HasValue && EndDate.SelectedDate.HasValue
+                && DateTime.Compare(StartDate.SelectedDate.Value, EndDate.SelectedDate.Value) > 0)
             {
                 MessageBox.Show("시작 날짜가 종료 날짜보다 큽니다.", "날짜 오류");
                 return;

@@ -196,9 +196,14 @@ namespace iNotePC_v3
                         {
                             Directory.CreateDirectory(path);
                         }
-                        // ExtractToFile throws if the file already exists, and only a path that is
-                        // too long is caught.
-                        entry.ExtractToFile(destination);
+                        // Folder entries only need their directory, which now exists.
+                        if (string.IsNullOrEmpty(entry.Name))
+                        {
+                            continue;
+                        }
+                        // An existing file is overwritten, and only a path that is too long is
+                        // caught.
+                        entry.ExtractToFile(destination, true);
                     }
                     catch (PathTooLongException)
                     {

@@ -56,6 +56,16 @@ namespace iNotePC_v3
                 {
                     if (passBox2.Password == passBox3.Password)
                     {
+                        if (!string.IsNullOrWhiteSpace(filePath))
+                        {
+                            strFileId = Guid.NewGuid().ToString();
+                            StructFileInfo fileinfo = new StructFileInfo(strFileId, "");
+                            fileinfo.ContentType = Path.GetExtension(filePath); //파일형식 설정
+                            fileinfo.Name = Path.GetFileName(filePath); //파일명 설정
+                            fileinfo.Path = filePath; //경로 설정
+                            fileinfo.FileSize = window.GetFileSize(filePath); //파일크기 설정
+                            window.CreateFile(ref fileinfo, filePath); //파일정보 생성
+                        }
                         strNewPassword = passBox2.Password;
                         window.SetSigner(strNewPassword, strFileId);
                     }

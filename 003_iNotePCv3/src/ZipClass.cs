@@ -62,6 +62,11 @@ namespace iNotePC_v3
                             logger.Error("[Error] Zip entry outside target path skipped : " + entry.FullName);
                             continue;
                         }
+                        if (string.IsNullOrEmpty(entry.Name))
+                        {
+                            Directory.CreateDirectory(destinationPath);
+                            continue;
+                        }
                         string fileName = Path.GetDirectoryName(destinationPath);
                         if (Directory.Exists(fileName) == false)
                         {

@@ -85,13 +85,14 @@ namespace iNotePC_v3.Tests
         }
 
         [Fact]
-        public void ExtractZIPFile_UnpacksFiles_AndSkipsAnEntryOutsideTheFolder()
+        public void ExtractZIPFile_UnpacksFilesAndFolders_AndSkipsAnEntryOutsideTheFolder()
         {
             string zip = Path.Combine(dir, "update.zip");
             using (ZipArchive archive = ZipFile.Open(zip, ZipArchiveMode.Create))
             {
                 using (var writer = new StreamWriter(archive.CreateEntry("UpdateList.xml").Open()))
                     writer.Write("<Root><Count>1</Count></Root>");
+                archive.CreateEntry("logs/");
                 using (var writer = new StreamWriter(archive.CreateEntry("bin/app.dll").Open()))
                     writer.Write("dll");
                 using (var writer = new StreamWriter(archive.CreateEntry("../evil.txt").Open()))
@@ -103,6 +104,7 @@ namespace iNotePC_v3.Tests
 
             Assert.Equal("<Root><Count>1</Count></Root>", File.ReadAllText(Path.Combine(target, "UpdateList.xml")));
             Assert.Equal("dll", File.ReadAllText(Path.Combine(target, "bin", "app.dll")));
+            Assert.True(Directory.Exists(Path.Combine(target, "logs")));
             Assert.False(File.Exists(Path.Combine(dir, "evil.txt")));
         }
     }

@@ -449,6 +449,10 @@ namespace iNoteUpdate_v1
                                     {
                                         bResult = ReadXML();
                                     }));
+                                    if (!bResult)
+                                    {
+                                        break;
+                                    }
                                     foreach (UpdateFileInfo ufi in filelist)
                                     {
                                         string strSrcPath = System.IO.Path.Combine(appPath, ufi.Path);
@@ -463,6 +467,7 @@ namespace iNoteUpdate_v1
                                                 // 파일이 존재하고 사용중인 경우...
                                                 // 기존 구버전 파일을 이름바꾸기 후.... 복사..
                                                 string oldFilePath = strSrcPath + ".old";
+                                                if (ExistFile(oldFilePath)) oldFilePath = strSrcPath + "." + DateTime.Now.Ticks.ToString() + ".old";
                                                 File.Move(strSrcPath, oldFilePath);
                                                 File.Copy(strTargetPath1, strSrcPath, true);
                                             }
@@ -648,6 +653,16 @@ namespace iNoteUpdate_v1
                         {
                             bResult = ReadXML();
                         }));
+                        if (!bResult)
+                        {
+                            this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
+                            {
+                                textBlock5.Text = "";
+                                btnCancel.IsEnabled = true;
+                                btnUpdate.IsEnabled = true;
+                            }));
+                            return;
+                        }
                         foreach (UpdateFileInfo ufi in filelist)
                         {
                             string strSrcPath = Path.Combine(appPath, ufi.Path);
@@ -662,6 +677,7 @@ namespace iNoteUpdate_v1
                                     // 파일이 존재하고 사용중인 경우...
                                     // 기존 구버전 파일을 이름바꾸기 후.... 복사..
                                     string oldFilePath = strSrcPath + ".old";
+                                    if (ExistFile(oldFilePath)) oldFilePath = strSrcPath + "." + DateTime.Now.Ticks.ToString() + ".old";
                                     File.Move(strSrcPath, oldFilePath);
                                     File.Copy(strTargetPath1, strSrcPath, true);
                                 }

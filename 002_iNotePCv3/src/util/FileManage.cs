@@ -184,12 +184,18 @@ namespace iNotePC_v3.util
                 catch(Exception ex)
                 {
                     logger.Error("FileDelete failed", ex);
-                    GC.Collect(); //가비지수집
-                    GC.WaitForPendingFinalizers(); //대기중인 쓰레드를 모두 수행시킴
-                    // This second attempt is not guarded, so a repeated failure propagates to the
-                    // caller.
-                    FileInfo fi = new FileInfo(path);
-                    fi.Delete();
+                    // A repeated failure is logged and not passed on to the caller.
+                    try
+                    {
+                        GC.Collect(); //가비지수집
+                        GC.WaitForPendingFinalizers(); //대기중인 쓰레드를 모두 수행시킴
+                        FileInfo fi = new FileInfo(path);
+                        fi.Delete();
+                    }
+                    catch (Exception retryEx)
+                    {
+                        logger.Error("FileDelete retry failed", retryEx);
+                    }
                 }
             }
         }

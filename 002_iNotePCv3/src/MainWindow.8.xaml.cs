@@ -65,83 +65,94 @@ namespace iNotePC_v3
                     // through the dispatcher.
                     Thread thr = new Thread(() =>
                     {
-                        if (checkbox1 && !string.IsNullOrWhiteSpace(SelectedNoteInfo.NoteFile))
+                        try
                         {
-                            logger.Debug("checkbox1 NoteFile =====> " + SelectedNoteInfo.NoteFile);
+                            if (checkbox1 && !string.IsNullOrWhiteSpace(SelectedNoteInfo.NoteFile))
+                            {
+                                logger.Debug("checkbox1 NoteFile =====> " + SelectedNoteInfo.NoteFile);
 
-                            db.SelectFileInfo(out SelectedFileInfo, SelectedNoteInfo.NoteFile, "DownloadNote");
-                            // Stored files are named by file id plus ContentType, which holds the
-                            // extension. The copy is saved under the record's display Name
-                            // instead.
-                            this.fileManage.FileCopy(System.IO.Path.Combine(CommonPathDefine.strVinePath, SelectedNoteInfo.NoteFile + SelectedFileInfo.ContentType), System.IO.Path.Combine(filePath, ToFileName(SelectedFileInfo.Name)));
+                                db.SelectFileInfo(out SelectedFileInfo, SelectedNoteInfo.NoteFile, "DownloadNote");
+                                // Stored files are named by file id plus ContentType, which holds the
+                                // extension. The copy is saved under the record's display Name
+                                // instead.
+                                this.fileManage.FileCopy(System.IO.Path.Combine(CommonPathDefine.strVinePath, SelectedNoteInfo.NoteFile + SelectedFileInfo.ContentType), System.IO.Path.Combine(filePath, ToFileName(SelectedFileInfo.Name)));
+                            }
+
+                            if (checkbox2 && !string.IsNullOrWhiteSpace(SelectedNoteInfo.PreserveFile))
+                            {
+                                logger.Debug("checkbox2 PreserveFile =====> " + SelectedNoteInfo.PreserveFile);
+
+                                db.SelectFileInfo(out SelectedPreserveFileInfo, SelectedNoteInfo.PreserveFile, "DownloadNote6526");
+                                this.fileManage.FileCopy(System.IO.Path.Combine(CommonPathDefine.strVinePath, SelectedNoteInfo.PreserveFile + SelectedPreserveFileInfo.ContentType), System.IO.Path.Combine(filePath, ToFileName(SelectedPreserveFileInfo.Name)));
+                            }
+
+                            if (checkbox3 && !string.IsNullOrWhiteSpace(SelectedNoteInfo.NoteFile))
+                            {
+                                logger.Debug("checkbox3 NoteFile =====> " + SelectedNoteInfo.NoteFile);
+
+                                // The writer opens in append mode, so downloading the same note again
+                                // adds a second summary block to an existing .txt file instead of
+                                // replacing it.
+                                var textFile = new StreamWriter(System.IO.Path.Combine(filePath, ToFileName(SelectedNoteInfo.NoteTitle + ".txt")), true);
+                                textFile.WriteLine("노트제목 : " + SelectedNoteInfo.NoteTitle);
+                                textFile.WriteLine("요약정보 : " + SelectedNoteInfo.Description);
+                                textFile.WriteLine("작 성 자 : " + SelectedNoteInfo.UserName);
+                                textFile.WriteLine("작성일시 : " + SelectedNoteInfo.NoteCretDate);
+                                textFile.WriteLine("수정일시 : " + SelectedNoteInfo.NoteModyDate);
+
+                                if (SelectedNoteInfo.Status == "R")
+                                {
+                                    textFile.WriteLine("상    태 : 작성중");
+                                }
+                                else if (SelectedNoteInfo.Status == "S")
+                                {
+                                    textFile.WriteLine("상    태 : 서명");
+                                }
+                                else if (SelectedNoteInfo.Status == "I")
+                                {
+                                    textFile.WriteLine("상    태 : 점검");
+                                }
+                                else if (SelectedNoteInfo.Status == "T")
+                                {
+                                    textFile.WriteLine("상    태 : 인증");
+                                }
+                                else
+                                {
+                                    textFile.WriteLine("상    태 : 작성중");
+                                }
+
+                                logger.Debug("PreserveFile =====> " + SelectedNoteInfo.PreserveFile);
+                                if (string.IsNullOrWhiteSpace(SelectedNoteInfo.PreserveFile))
+                                {
+                                    textFile.WriteLine("보존파일 : ");
+                                }
+                                else
+                                {
+                                    logger.Debug("File Name =====> " + SelectedPreserveFileInfo.Name);
+                                    textFile.WriteLine("보존파일 : " + SelectedPreserveFileInfo.Name);
+                                }
+
+                                textFile.Close();
+                            }
+
+                            // 다운로드 폴더 열기
+                            Process.Start(filePath);
+
+                            // The progress window is a UI object, so it has to be hidden on the
+                            // dispatcher thread, not on this worker.
+                            this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
+                            {
+                                ProgressWindow.HideProgressWindow();
+                            }));
                         }
-
-                        if (checkbox2 && !string.IsNullOrWhiteSpace(SelectedNoteInfo.PreserveFile))
+                        catch (Exception ex)
                         {
-                            logger.Debug("checkbox2 PreserveFile =====> " + SelectedNoteInfo.PreserveFile);
-
-                            db.SelectFileInfo(out SelectedPreserveFileInfo, SelectedNoteInfo.PreserveFile, "DownloadNote6526");
-                            this.fileManage.FileCopy(System.IO.Path.Combine(CommonPathDefine.strVinePath, SelectedNoteInfo.PreserveFile + SelectedPreserveFileInfo.ContentType), System.IO.Path.Combine(filePath, ToFileName(SelectedPreserveFileInfo.Name)));
+                            logger.Error("노트 다운로드 오류", ex);
+                            this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
+                            {
+                                ProgressWindow.HideProgressWindow();
+                            }));
                         }
-
-                        if (checkbox3 && !string.IsNullOrWhiteSpace(SelectedNoteInfo.NoteFile))
-                        {
-                            logger.Debug("checkbox3 NoteFile =====> " + SelectedNoteInfo.NoteFile);
-
-                            // The writer opens in append mode, so downloading the same note again
-                            // adds a second summary block to an existing .txt file instead of
-                            // replacing it.
-                            var textFile = new StreamWriter(System.IO.Path.Combine(filePath, ToFileName(SelectedNoteInfo.NoteTitle + ".txt")), true);
-                            textFile.WriteLine("노트제목 : " + SelectedNoteInfo.NoteTitle);
-                            textFile.WriteLine("요약정보 : " + SelectedNoteInfo.Description);
-                            textFile.WriteLine("작 성 자 : " + SelectedNoteInfo.UserName);
-                            textFile.WriteLine("작성일시 : " + SelectedNoteInfo.NoteCretDate);
-                            textFile.WriteLine("수정일시 : " + SelectedNoteInfo.NoteModyDate);
-
-                            if (SelectedNoteInfo.Status == "R")
-                            {
-                                textFile.WriteLine("상    태 : 작성중");
-                            }
-                            else if (SelectedNoteInfo.Status == "S")
-                            {
-                                textFile.WriteLine("상    태 : 서명");
-                            }
-                            else if (SelectedNoteInfo.Status == "I")
-                            {
-                                textFile.WriteLine("상    태 : 점검");
-                            }
-                            else if (SelectedNoteInfo.Status == "T")
-                            {
-                                textFile.WriteLine("상    태 : 인증");
-                            }
-                            else
-                            {
-                                textFile.WriteLine("상    태 : 작성중");
-                            }
-
-                            logger.Debug("PreserveFile =====> " + SelectedNoteInfo.PreserveFile);
-                            if (string.IsNullOrWhiteSpace(SelectedNoteInfo.PreserveFile))
-                            {
-                                textFile.WriteLine("보존파일 : ");
-                            }
-                            else
-                            {
-                                logger.Debug("File Name =====> " + SelectedPreserveFileInfo.Name);
-                                textFile.WriteLine("보존파일 : " + SelectedPreserveFileInfo.Name);
-                            }
-
-                            textFile.Close();
-                        }
-
-                        // 다운로드 폴더 열기
-                        Process.Start(filePath);
-
-                        // The progress window is a UI object, so it has to be hidden on the
-                        // dispatcher thread, not on this worker.
-                        this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
-                        {
-                            ProgressWindow.HideProgressWindow();
-                        }));
 
                         logger.Debug("============ DownloadNote Thread Ended ============");
                     });

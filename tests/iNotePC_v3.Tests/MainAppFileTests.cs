@@ -57,6 +57,7 @@ namespace iNotePC_v3.Tests
             string src = Path.Combine(dir, "data");
             Write(Path.Combine(src, "DB", "NoteData.accdb"), "db of the backup");
             Write(Path.Combine(src, "DataFile", "n1.docx"), "note 1 of the backup");
+            Write(Path.Combine(src, "DataFile", "images", "n3.png"), "image of the backup");
             Assert.True(fileManage.zip_directory(dir, src, "Backup.zip"));
             return Path.Combine(dir, "Backup.zip");
         }
@@ -73,6 +74,7 @@ namespace iNotePC_v3.Tests
             Assert.True(isResult);
             Assert.Equal("db of the backup", File.ReadAllText(Path.Combine(CommonPathDefine.strDataPath, "NoteData.accdb")));
             Assert.Equal("note 1 of the backup", File.ReadAllText(Path.Combine(CommonPathDefine.strVinePath, "n1.docx")));
+            Assert.Equal("image of the backup", File.ReadAllText(Path.Combine(CommonPathDefine.strVinePath, "images", "n3.png")));
             Assert.False(File.Exists(Path.Combine(CommonPathDefine.strVinePath, "n2.docx")));
         }
 

@@ -359,7 +359,7 @@ namespace iNotePC_v3.util
             }
         }
 
-        // Only the top-level files are copied, overwriting files of the same name.
+        // Files are copied with their subfolders, overwriting files of the same name.
         private void CopyFolderFiles(string srcPath, string destPath)
         {
             if (Directory.Exists(srcPath))
@@ -372,6 +372,12 @@ namespace iNotePC_v3.util
                         File.SetAttributes(dest, FileAttributes.Normal);
                     }
                     File.Copy(file, dest, true);
+                }
+                foreach (string folder in Directory.GetDirectories(srcPath))
+                {
+                    string destFolder = Path.Combine(destPath, Path.GetFileName(folder));
+                    MakeDirectory(destFolder);
+                    CopyFolderFiles(folder, destFolder);
                 }
             }
         }

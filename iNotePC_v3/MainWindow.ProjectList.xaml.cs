@@ -44,7 +44,7 @@ namespace iNotePC_v3
 					bool isOpened = (from a in allTabs
 						where a.CurrentNoteInfo.NoteId == noteInfo.Uid
 						select a).Any();
-					logger.Info((object)("index = " + i + " ==> isCurrentNote = " + isCurrentNote + ", opened = " + isOpened));
+					logger.Info("index = " + i + " ==> isCurrentNote = " + isCurrentNote + ", opened = " + isOpened);
 					if (isCurrentNote)
 					{
 						dataGridRow.Background = new SolidColorBrush(System.Windows.Media.Color.FromArgb(255, 29, 131, 170));
@@ -112,7 +112,7 @@ namespace iNotePC_v3
 				}
 				else
 				{
-					logger.Error((object)("Select project info failed!! prjid =====> " + projInfo.Uid));
+					logger.Error("Select project info failed!! prjid =====> " + projInfo.Uid);
 					// Error code "005" still clears the note list and refreshes the project marker
 					// and menus. Any other failure leaves the previous note list showing.
 					if (strErrorCode == "005")
@@ -300,7 +300,7 @@ namespace iNotePC_v3
 					}
 					else
 					{
-						logger.Error((object)("Select project info failed!! prjid =====> " + contentInfo.Uid));
+						logger.Error("Select project info failed!! prjid =====> " + contentInfo.Uid);
 						DrawPopupMsg(strErrorCode, strStatusCode, result, null);
 					}
 					ClearNoteDetailInfo();
@@ -342,7 +342,7 @@ namespace iNotePC_v3
 					}
 					else
 					{
-						logger.Error((object)("Select project info failed!! prjid =====> " + nextContentInfo.Uid));
+						logger.Error("Select project info failed!! prjid =====> " + nextContentInfo.Uid);
 						DrawPopupMsg(strErrorCode, strStatusCode, nextResult, null);
 					}
 					ClearNoteDetailInfo();
@@ -455,14 +455,14 @@ namespace iNotePC_v3
 
 		private void CloseAllTab()
 		{
-			logger.Info((object)("closing " + allTabs.Count + " tabs"));
+			logger.Info("closing " + allTabs.Count + " tabs");
 			// Each tab is saved if dirty and closed inside its own try, so one failing document
 			// does not stop the others from closing.
 			foreach (OfficeTabItem tab in allTabs)
 			{
 				try
 				{
-					logger.Info((object)("trying to closing tab - " + tab.tabIndex + "/" + allTabs.Count));
+					logger.Info("trying to closing tab - " + tab.tabIndex + "/" + allTabs.Count);
 					if (tab.IsDirty())
 					{
 						tab.Save();
@@ -471,7 +471,7 @@ namespace iNotePC_v3
 				}
 				catch (Exception ex)
 				{
-					logger.Error((object)"error while closing document", ex);
+					logger.Error("error while closing document", ex);
 				}
 			}
 			// Cleared after the loop because a foreach cannot remove from the list it is walking.
@@ -481,7 +481,7 @@ namespace iNotePC_v3
 
 		protected override void OnClosed(EventArgs e)
 		{
-			logger.Debug((object)"============ OnClosed Started ============");
+			logger.Debug("============ OnClosed Started ============");
 			// Saved before the try, so the window position is stored even if logout or closing
 			// fails.
 			if (windowLocationHelper != null)
@@ -505,7 +505,7 @@ namespace iNotePC_v3
 				}
 				catch (Exception exception)
 				{
-					logger.Error((object)"[Error] Close failed!!", exception);
+					logger.Error("[Error] Close failed!!", exception);
 				}
 				if (introWindow != null)
 				{
@@ -519,9 +519,9 @@ namespace iNotePC_v3
 			}
 			catch (Exception exception2)
 			{
-				logger.Error((object)"error while closing", exception2);
+				logger.Error("error while closing", exception2);
 			}
-			logger.Debug((object)"============ BYE ============");
+			logger.Debug("============ BYE ============");
 		}
 
 		public void UpdateProjectItem(ref ProjectInfoClass projectinfo)
@@ -552,7 +552,7 @@ namespace iNotePC_v3
 				contentInfo.ProjectData = projectlist[i];
 				list.Add(contentInfo);
 			}
-			logger.Info((object)("리스트 과제 목록 설정 - " + CurFolderStatus));
+			logger.Info("리스트 과제 목록 설정 - " + CurFolderStatus);
 			// Undefined targets ProjectDataGrid, Shared and Person target their own grids, and any
 			// other value yields null.
 			ListView listView = ((target == AppStatus.Undefined) ? ProjectDataGrid : ((target == AppStatus.Shared) ? SharedProjectDataGrid : ((target != AppStatus.Person) ? null : PersonalProjectDataGrid)));
@@ -573,7 +573,7 @@ namespace iNotePC_v3
 				// milliseconds.
 				bool loaded = db.SelectNoteList(noteList, prjId);
 				TimeSpan timeSpan = DateTime.Now - now;
-				logger.Info((object)("노트 목록 불러오는데 걸린 시간 = " + timeSpan.TotalMilliseconds));
+				logger.Info("노트 목록 불러오는데 걸린 시간 = " + timeSpan.TotalMilliseconds);
 				if (loaded)
 				{
 					// Same as Count > 0. An empty result and a failed load both clear the grid.
@@ -608,7 +608,7 @@ namespace iNotePC_v3
 				}
 				else
 				{
-					logger.Error((object)("Select note list failed!! prjid =====> " + prjId));
+					logger.Error("Select note list failed!! prjid =====> " + prjId);
 					DrawPopupMsg(strErrorCode, strStatusCode, result, null);
 					ClearNoteListView(AppStatus.Shared);
 				}
@@ -628,7 +628,7 @@ namespace iNotePC_v3
 			// "31"/"32" request or cancel inspection, "4" copy, "5" move, "6"/"6-1" lock and
 			// unlock, "7" download. "22" does nothing here.
 			string header = menuItem.Tag.ToString();
-			logger.Debug((object)("noteMenuitem_Click selectedNoteId =====> " + selectedNoteId + ", menu = " + menuItem.Header?.ToString() + "/" + header));
+			logger.Debug("noteMenuitem_Click selectedNoteId =====> " + selectedNoteId + ", menu = " + menuItem.Header?.ToString() + "/" + header);
 			if (header.Equals("0"))
 			{
 				NoteInfo item = noteGrid.Items[selectedNoteIndex] as NoteInfo;
@@ -757,7 +757,7 @@ namespace iNotePC_v3
 					// with status "A". Other selected notes are skipped without notice.
 					if ((requestMode == RequestMode.Request && (item.NoteStatusCode == "S" || item.NoteStatusCode == "C")) || (requestMode == RequestMode.Cancel && item.NoteStatusCode == "A"))
 					{
-						logger.Info((object)("대상 노트 =====> #" + i + "/" + selectedNoteCount + " :: " + item.NoteTitle + "(" + item.Uid + ")"));
+						logger.Info("대상 노트 =====> #" + i + "/" + selectedNoteCount + " :: " + item.NoteTitle + "(" + item.Uid + ")");
 						list.Add(item);
 					}
 				}
@@ -766,7 +766,7 @@ namespace iNotePC_v3
 					System.Windows.MessageBox.Show((requestMode == RequestMode.Request) ? "서명 완료된 노트만 점검 요청 할 수 있습니다" : "점검 요청된 노트가 없습니다", "대상 없음", MessageBoxButton.OK, MessageBoxImage.Exclamation);
 					return;
 				}
-				logger.Info((object)("책임자 = " + CurrentProjectInfo.ManagerName + ", 부서 = " + CurrentProjectInfo.ManageDept));
+				logger.Info("책임자 = " + CurrentProjectInfo.ManagerName + ", 부서 = " + CurrentProjectInfo.ManageDept);
 				// A manager name is required because the request is addressed to the project
 				// manager.
 				if (string.IsNullOrWhiteSpace(CurrentProjectInfo.ManagerName))
@@ -816,7 +816,7 @@ namespace iNotePC_v3
 
 		private void CheckLoginAndGo(NextGo destination, NoteCopyDirection noteCopyDirection)
 		{
-			logger.Info((object)("현재 로그인 상태 isLogin = " + isLogin + ", 목적지 = " + destination));
+			logger.Info("현재 로그인 상태 isLogin = " + isLogin + ", 목적지 = " + destination);
 			// Copying between personal folders touches no server, so it never needs a login.
 			if (isLogin || noteCopyDirection == NoteCopyDirection.InterPersonFolder)
 			{

@@ -962,22 +962,22 @@ namespace iNotePC_v3
                         }
                         else
                         {
-                            bool bOnCanceled = false;
+                            bool downloaded = false;
 
                             int reqRes = 0;
                             // The extension comes from the display name, and the downloaded file
                             // is named FileId plus that extension inside the temp folder.
                             string contentType = Path.GetExtension(DownloadFileInfo.Name);
 
-                            reqRes = serverRequest.GetRequestDownload(DownloadFileInfo.FileId, strDownloadNoteId, CommonPathDefine.strTempPath, contentType, ref bOnCanceled);  // 실제 파일이 저장되는 곳 Temp
+                            reqRes = serverRequest.GetRequestDownload(DownloadFileInfo.FileId, strDownloadNoteId, CommonPathDefine.strTempPath, contentType, ref downloaded);  // 실제 파일이 저장되는 곳 Temp
                             
                             if (reqRes == 1)
                             {
 
-                                // The file is copied to Documents and opened only when bOnCanceled
+                                // The file is copied to Documents and opened only when downloaded
                                 // comes back true. Otherwise a successful download stays in the
                                 // temp folder.
-                                if (bOnCanceled)
+                                if (downloaded)
                                 {
                                     string destinationFileName = Path.Combine(CommonPathDefine.strDocumentsPath, Path.GetFileName(DownloadFileInfo.Name));
                                     CopyFile(Path.Combine(CommonPathDefine.strTempPath, DownloadFileInfo.FileId + contentType), ref destinationFileName); // 내 문서에 저장될 파일명 보정처리

@@ -17,11 +17,11 @@ namespace iNotePC_v3
         /// One progress window at most, shared across callers and guarded by the lock.
         /// </summary>
         private static ProgressWindow progressWindow = null;
-        private static object dummy = new object();
+        private static object progressWindowLock = new object();
 
         public static void ShowProgressWindow(Window owner)
         {
-            lock (dummy)
+            lock (progressWindowLock)
             {
                 // A second call while one is showing does nothing.
                 if (progressWindow != null)
@@ -51,7 +51,7 @@ namespace iNotePC_v3
 
         public static void ShowUpdateProgressWindow(Window owner)
         {
-            lock (dummy)
+            lock (progressWindowLock)
             {
                 if (progressWindow != null)
                 {
@@ -81,7 +81,7 @@ namespace iNotePC_v3
         public static void DrawProgressWindow(Window owner, string message, bool centerOnOwner)
         {
             if (centerOnOwner) ShowUpdateProgressWindow(owner); else ShowProgressWindow(owner);
-            lock (dummy)
+            lock (progressWindowLock)
             {
                 if (progressWindow != null) progressWindow.txtMessage.Text = message;
             }
@@ -89,7 +89,7 @@ namespace iNotePC_v3
 
         public static void HideProgressWindow()
         {
-            lock (dummy)
+            lock (progressWindowLock)
             {
                 if (progressWindow != null)
                 {

@@ -593,20 +593,20 @@ namespace iNoteUpdate_v1
         void WriteUpdateList()
         {
             string sPrevText = ReadXml();
-            StringBuilder strBUild = new StringBuilder();
+            StringBuilder updateList = new StringBuilder();
 
             if (string.IsNullOrWhiteSpace(sPrevText) == false)
             {
-                strBUild.AppendLine(nextDescription);
-                strBUild.AppendLine("");
-                strBUild.AppendLine(sPrevText);
+                updateList.AppendLine(nextDescription);
+                updateList.AppendLine("");
+                updateList.AppendLine(sPrevText);
             }
             else
             {
-                strBUild.AppendLine(nextDescription);
+                updateList.AppendLine(nextDescription);
             }
 
-            WriteXml(strBUild.ToString());
+            WriteXml(updateList.ToString());
         }
         #endregion
 

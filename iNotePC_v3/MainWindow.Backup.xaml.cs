@@ -59,8 +59,6 @@ namespace iNotePC_v3
                 ProgressWindow.HideProgressWindow();
                 ProgressWindow.DrawProgressWindow(this, "전체 데이터 백업 중입니다. 잠시만 기다려 주세요.", true);
 
-                string fileName = filePath;
-
                 Thread tAllDataBackup = new Thread(() =>
                 {
                     string tempPath = Path.Combine(Path.GetTempPath(), "Temp_backup_" + DateTime.Now.ToString("yyyyMMdd"));
@@ -72,7 +70,7 @@ namespace iNotePC_v3
                         FileSystem.CopyDirectory(CommonPathDefine.strBackupPath, tempPath, UIOption.AllDialogs);
                         // Zip first, then delete the staging copy, then open the new archive with
                         // its default shell handler.
-                        ZipClass.CreateZIPFile(tempPath, fileName);
+                        ZipClass.CreateZIPFile(tempPath, filePath);
                         fileManage.DeleteDirectory(tempPath);
                         Process.Start(filePath);
                         this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>

@@ -558,7 +558,7 @@ namespace iNotePC_v3
 
             _viewModel.SharedProjectList.Clear();
             int iResult = requestServerContentList();
-            if (iResult != 1)
+            if (iResult != (int)EnumTypes.SERVER_SUCCESS)
             {
                 Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() => DrawPopupMsg(strErrorCode, strStatusCode, iResult)));
             }

@@ -947,11 +947,11 @@ namespace iNotePC_v3.util
 
 			try
 			{
-				JObject just = new JObject();
-				just.Add("nowPage", null);
-				just.Add("perPage", 0);
+				JObject requestParams = new JObject();
+				requestParams.Add("nowPage", null);
+				requestParams.Add("perPage", 0);
 
-				string response = web.GetWebRequestJSON(strServerUrl + "/app/project/list.do", just.ToString(), false);
+				string response = web.GetWebRequestJSON(strServerUrl + "/app/project/list.do", requestParams.ToString(), false);
 				if (string.IsNullOrWhiteSpace(response))
 				{
 					throw new ArgumentException("project-list response is empty");

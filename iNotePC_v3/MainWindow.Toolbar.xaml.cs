@@ -56,7 +56,7 @@ namespace iNotePC_v3
                 // nothing.
                 if (GetNoteInfoFromDB(noteId, out noteInfoClass, out preserveFileInfoClass))
                 {
-                    NoteInfoWindow w = NoteInfoWindow.ShowNoteInfoWindow(this, noteInfoClass, projectTitle, preserveFileName);
+                    NoteInfoWindow.ShowNoteInfoWindow(this, noteInfoClass, projectTitle, preserveFileName);
                 }
             }
             else
@@ -81,7 +81,7 @@ namespace iNotePC_v3
                         {
                             filename = noteInfoClass.NoteTitle + ".pdf";
                         }
-                        NoteInfoWindow w = NoteInfoWindow.ShowNoteInfoWindow(this, noteInfoClass, projectTitle, filename);
+                        NoteInfoWindow.ShowNoteInfoWindow(this, noteInfoClass, projectTitle, filename);
                     }
                 }
                 else

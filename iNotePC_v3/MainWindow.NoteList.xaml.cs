@@ -615,8 +615,7 @@ namespace iNotePC_v3
             {
                 // Scrolling to the first item is skipped for an empty grid, where Items[0] would
                 // throw.
-                var borderVirtualizedItemsHost = grid.Items[0];
-                grid.ScrollIntoView(borderVirtualizedItemsHost);
+                grid.ScrollIntoView(grid.Items[0]);
             }
         }
         #endregion

@@ -72,9 +72,9 @@ namespace iNotePC_v3
                         {
                             Directory.CreateDirectory(fileName);
                         }
-                        // Without the overwrite flag an existing file throws IOException, which is
-                        // not caught and stops extraction.
-                        entry.ExtractToFile(destinationPath);
+                        // A file that already exists is replaced, so an update can unpack over an
+                        // installed copy.
+                        entry.ExtractToFile(destinationPath, true);
                     }
                     catch (PathTooLongException ex)
                     {

@@ -331,30 +331,6 @@ namespace iNoteUpdate_v1
             return full;
         }
 
-        /// <summary>
-        /// Extract a zip file into a folder, replacing files that already exist
-        /// </summary>
-        /// <param name="zipPath">Zip file path</param>
-        /// <param name="destinationPath">Destination folder</param>
-        private static void ExtractZipOverwrite(string zipPath, string destinationPath)
-        {
-            using (ZipArchive archive = ZipFile.OpenRead(zipPath))
-            {
-                foreach (ZipArchiveEntry entry in archive.Entries)
-                {
-                    string entryPath = CombineWithin(destinationPath, entry.FullName);
-                    if (string.IsNullOrEmpty(entry.Name))
-                    {
-                        Directory.CreateDirectory(entryPath);
-                        continue;
-                    }
-
-                    Directory.CreateDirectory(System.IO.Path.GetDirectoryName(entryPath));
-                    entry.ExtractToFile(entryPath, true);
-                }
-            }
-        }
-
         #endregion
 
         #region Url & Request
@@ -725,7 +701,7 @@ namespace iNoteUpdate_v1
                                             var appParent = CombineWithin(this.appPath, file.Path);
                                             var zipPath = CombineWithin(this.strTargetPath, file.Name);
 
-                                            ExtractZipOverwrite(zipPath, appParent);
+                                            ZipClass.ExtractZIPFile(zipPath, appParent);
                                         }
                                     }
                                     else
@@ -997,7 +973,7 @@ namespace iNoteUpdate_v1
                                     var appParent = CombineWithin(this.appPath, file.Path);
                                     var zipPath = CombineWithin(this.strTargetPath, file.Name);
 
-                                    ExtractZipOverwrite(zipPath, appParent);
+                                    ZipClass.ExtractZIPFile(zipPath, appParent);
                                 }
                             }
                             else

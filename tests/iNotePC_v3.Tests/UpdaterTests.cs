@@ -85,7 +85,7 @@ namespace iNotePC_v3.Tests
         }
 
         [Fact]
-        public void ExtractZIPFile_UnpacksFilesAndFolders_AndSkipsAnEntryOutsideTheFolder()
+        public void ExtractZIPFile_UnpacksFilesAndFolders_OverTheInstalledOnes_AndSkipsAnEntryOutsideTheFolder()
         {
             string zip = Path.Combine(dir, "update.zip");
             using (ZipArchive archive = ZipFile.Open(zip, ZipArchiveMode.Create))
@@ -99,6 +99,9 @@ namespace iNotePC_v3.Tests
                     writer.Write("evil");
             }
             string target = Path.Combine(dir, "v3.1.1");
+            // A ZIP update unpacks over the installed files
+            Directory.CreateDirectory(Path.Combine(target, "bin"));
+            File.WriteAllText(Path.Combine(target, "bin", "app.dll"), "installed dll");
 
             ZipClass.ExtractZIPFile(zip, target);
 

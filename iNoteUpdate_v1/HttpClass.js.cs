@@ -188,10 +188,9 @@ namespace iNotePC_v3
                 try
                 {
                     httpWResponse = (HttpWebResponse)httpWRequest.GetResponse();
-                    // The response is closed before the status is read; StatusCode remains
-                    // readable after Close.
-                    httpWResponse.Close();
+                    // The status is read before Close, which disposes the response.
                     strStatusCode = ((int)httpWResponse.StatusCode).ToString();
+                    httpWResponse.Close();
 
                     result = true;
                 }

@@ -196,8 +196,8 @@ namespace iNotePC_v3.util
                 try
                 {
                     resWithCookies = (HttpWebResponse)reqWithCookies.GetResponse();
-                    resWithCookies.Close();
                     strStatusCode = ((int)resWithCookies.StatusCode).ToString();
+                    resWithCookies.Close();
                     result = true;
                 }
                 catch (WebException wex)

@@ -170,7 +170,7 @@ namespace iNotePC_v3
             {
                 httpWRequest = (HttpWebRequest)HttpWebRequest.Create(url);
                 httpWRequest.Method = "POST";
-                httpWRequest.ContentType = "application/x-www/form-urlencoded; charset=UTF-8";
+                httpWRequest.ContentType = "application/x-www-form-urlencoded; charset=UTF-8";
                 httpWRequest.CookieContainer = cookie;
                 httpWRequest.UserAgent = "INOTE";
             }
@@ -510,8 +510,7 @@ namespace iNotePC_v3
                 Encoding enc = Encoding.UTF8;
                 byte[] postBytes = enc.GetBytes(post);
                 webRequest.Method = "POST";
-                // This content type string is passed to the server unchanged.
-                webRequest.ContentType = "application/x-www/form-urlencoded";
+                webRequest.ContentType = "application/x-www-form-urlencoded";
                 webRequest.ContentLength = postBytes.Length;
                 webRequest.UserAgent = "INOTE";
 

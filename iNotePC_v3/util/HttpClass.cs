@@ -179,7 +179,7 @@ namespace iNotePC_v3.util
             {
                 reqWithCookies = CreateWebRequest(url, false);
                 reqWithCookies.Method = "POST";
-                reqWithCookies.ContentType = "application/x-www/form-urlencoded; charset=UTF-8";
+                reqWithCookies.ContentType = "application/x-www-form-urlencoded; charset=UTF-8";
                 // This overrides the 5000 ms default with 1000 ms, so a slow server holds up
                 // logout for at most about a second.
                 reqWithCookies.Timeout = 1000;

@@ -386,7 +386,16 @@ namespace iNotePC_v3
                                     ClearContentListView(AppStatus.Person);
                                 }
 
+                                ProgressWindow.HideProgressWindow();
                                 ResultMsgWindow.DrawResultMsgWindow(this, "과제불러오기 완료", "과제불러오기가 정상적으로 처리되었습니다.");
+                            }));
+                        }
+                        else
+                        {
+                            this.Dispatcher.Invoke(DispatcherPriority.Normal, new Action(() =>
+                            {
+                                ProgressWindow.HideProgressWindow();
+                                System.Windows.MessageBox.Show("과제 불러오기에 실패하였습니다.", "과제 불러오기 오류");
                             }));
                         }
 

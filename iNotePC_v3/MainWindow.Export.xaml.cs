@@ -354,11 +354,19 @@ namespace iNotePC_v3
                                 // The argument order is preserve, backup, note file. The plain
                                 // export passes bBackup as false, so the exported names carry the
                                 // date and author prefix.
-                                ExportFileList(exportNoteList, tempPath, includePreserveFile, false, includeNoteFile);
-                                string fileName = Path.GetFileName(path);
-                                ZipClass.CreateZIPFile(tempPath, Path.Combine(outputPath, fileName));
-                                fileManage.DeleteDirectory(tempPath);
-                                Process.Start(outputPath);
+                                try
+                                {
+                                    ExportFileList(exportNoteList, tempPath, includePreserveFile, false, includeNoteFile);
+                                    string fileName = Path.GetFileName(path);
+                                    ZipClass.CreateZIPFile(tempPath, Path.Combine(outputPath, fileName));
+                                    fileManage.DeleteDirectory(tempPath);
+                                    Process.Start(outputPath);
+                                }
+                                catch (Exception ex)
+                                {
+                                    System.Windows.MessageBox.Show("과제 내보내기에 실패하였습니다. - [" + ex.Message.ToString() + "]", "과제 내보내기 실패");
+                                    logger.Error("[Error] Content export failed!!", ex);
+                                }
                             }
                         }
 
@@ -482,9 +490,9 @@ namespace iNotePC_v3
         /// Copies each note's note file and preservation file into path. With bBackup the stored
         /// file names are kept. Otherwise each name is prefixed with the note's creation date as
         /// yyyyMMdd and its UserName, as in "yyyyMMdd_UserName_Name". A NoteCretDate that
-        /// Convert.ToDateTime cannot parse throws, the outer catch logs it, and the remaining notes
-        /// are skipped. An empty NoteFile or PreserveFile id skips just that file, and an empty
-        /// list does nothing.
+        /// Convert.ToDateTime cannot parse, or a file that fails to copy, throws; the catch logs it
+        /// and rethrows it to the caller, which makes no zip. An empty NoteFile or PreserveFile id
+        /// skips just that file, and an empty list does nothing.
         /// </summary>
         private void ExportFileList(List<NoteInfoClass> notelist, string path, bool bPreserve, bool bBackup, bool includeNoteFile)
         {
@@ -515,14 +523,16 @@ namespace iNotePC_v3
                                     // export folder. The source is strVinePath plus FileId with
                                     // ContentType appended directly, with no separator.
                                     CopyFile(Path.Combine(CommonPathDefine.strVinePath, finfo.FileId + finfo.ContentType), ref outputFile);
-                                    fileManage.FileCopy(Path.Combine(CommonPathDefine.strVinePath, finfo.FileId + finfo.ContentType), outputFile);
+                                    if (!fileManage.FileCopy(Path.Combine(CommonPathDefine.strVinePath, finfo.FileId + finfo.ContentType), outputFile))
+                                        throw new IOException("파일 복사에 실패하였습니다. [" + outputFile + "]");
                                 }
                                 else
                                 {
 
                                     outputFile = Path.Combine(path, strDt + "_" + notelist[idx].UserName + "_" + finfo.Name);
                                     CopyFile(Path.Combine(CommonPathDefine.strVinePath, finfo.FileId + finfo.ContentType), ref outputFile);
-                                    fileManage.FileCopy(Path.Combine(CommonPathDefine.strVinePath, finfo.FileId + finfo.ContentType), outputFile);
+                                    if (!fileManage.FileCopy(Path.Combine(CommonPathDefine.strVinePath, finfo.FileId + finfo.ContentType), outputFile))
+                                        throw new IOException("파일 복사에 실패하였습니다. [" + outputFile + "]");
                                 }
                             }
                         }
@@ -535,14 +545,16 @@ namespace iNotePC_v3
                                 {
                                     outputFile = Path.Combine(path, ExportPreserveFileInfo.Name);
                                     CopyFile(Path.Combine(CommonPathDefine.strVinePath, ExportPreserveFileInfo.FileId + ExportPreserveFileInfo.ContentType), ref outputFile);
-                                    fileManage.FileCopy(Path.Combine(CommonPathDefine.strVinePath, ExportPreserveFileInfo.FileId + ExportPreserveFileInfo.ContentType), outputFile);
+                                    if (!fileManage.FileCopy(Path.Combine(CommonPathDefine.strVinePath, ExportPreserveFileInfo.FileId + ExportPreserveFileInfo.ContentType), outputFile))
+                                        throw new IOException("파일 복사에 실패하였습니다. [" + outputFile + "]");
                                 }
                                 else
                                 {
 
                                     outputFile = Path.Combine(path, strDt + "_" + notelist[idx].UserName + "_" + ExportPreserveFileInfo.Name);
                                     CopyFile(Path.Combine(CommonPathDefine.strVinePath, ExportPreserveFileInfo.FileId + ExportPreserveFileInfo.ContentType), ref outputFile);
-                                    fileManage.FileCopy(Path.Combine(CommonPathDefine.strVinePath, ExportPreserveFileInfo.FileId + ExportPreserveFileInfo.ContentType), outputFile);
+                                    if (!fileManage.FileCopy(Path.Combine(CommonPathDefine.strVinePath, ExportPreserveFileInfo.FileId + ExportPreserveFileInfo.ContentType), outputFile))
+                                        throw new IOException("파일 복사에 실패하였습니다. [" + outputFile + "]");
 
                                 }
                             }
@@ -555,6 +567,7 @@ namespace iNotePC_v3
             catch (Exception ex)
             {
                 logger.Error("error while exporting files", ex);
+                throw;
             }
         }
 

@@ -996,6 +996,7 @@ namespace iNotePC_v3
 
                                 noteInfo.NoteType = noteTable.Rows[i]["NoteType"].ToString();
                                 noteInfo.NoteNum = noteTable.Rows[i]["NoteNum"].ToString();
+                                noteInfo.NoteId = noteTable.Rows[i]["NoteId"].ToString();
 
                                 int num = 0;
 
@@ -1020,9 +1021,8 @@ namespace iNotePC_v3
                                     }
 
                                     noteInfo.NoteFile = noteTable.Rows[i]["NoteFile"].ToString();
-                                    // NoteId is never set on this new StructNoteInfo, so it holds
-                                    // its default value. Both the lookup key and the built file
-                                    // name start from that value, not from the backup row.
+                                    // Both the lookup key and the built file name start from the
+                                    // backup row's NoteId.
                                     int fileNum = dbImport.CheckFileInfo(noteInfo.NoteId + "_" + noteInfo.NoteFile, noteInfo.NoteId);
 
                                     // This gives "<NoteFile><fileNum>_v1". With NoteFile "note"

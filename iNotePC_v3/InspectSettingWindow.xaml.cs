@@ -74,16 +74,15 @@ namespace iNotePC_v3
         {
             MainWindow mw = mainWindow;
 
-            // The path depends on curpass. If it matches the stored password and any of the three
-            // change boxes has text, the password changes. Otherwise the image and passBox1 are
+            // The path depends on curpass. If it matches the stored password and either new
+            // password box has text, the password changes. Otherwise the image and passBox1 are
             // saved. When nothing is stored and curpass is empty, they match and the image path is
             // taken.
             if (curpass.Password == strPassword)
             {
-                if (!string.IsNullOrWhiteSpace(curpass.Password) || !string.IsNullOrWhiteSpace(passBox2.Password) || !string.IsNullOrWhiteSpace(passBox3.Password))
+                if (!string.IsNullOrWhiteSpace(passBox2.Password) || !string.IsNullOrWhiteSpace(passBox3.Password))
                 {
-                    // The new password and its confirmation must be equal. Two empty boxes also
-                    // pass, which saves an empty password.
+                    // The new password and its confirmation must be equal.
                     if (passBox2.Password == passBox3.Password)
                     {
                         strNewPassword = passBox2.Password;

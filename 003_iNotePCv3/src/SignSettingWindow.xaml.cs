@@ -52,7 +52,7 @@ namespace iNotePC_v3
 
             if (curpass.Password == strPassword) //서명자 비밀번호 일치할시 (변경)
             {
-                if (!string.IsNullOrWhiteSpace(curpass.Password) || !string.IsNullOrWhiteSpace(passBox2.Password) || !string.IsNullOrWhiteSpace(passBox3.Password))
+                if (!string.IsNullOrWhiteSpace(passBox2.Password) || !string.IsNullOrWhiteSpace(passBox3.Password))
                 {
                     if (passBox2.Password == passBox3.Password)
                     {

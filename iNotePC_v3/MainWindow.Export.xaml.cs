@@ -122,6 +122,8 @@ namespace iNotePC_v3
                                 // 13. Note idx goes to row idx + 2 because Excel rows start at 1
                                 // and row 1 is taken, so three notes fill rows 2 to 4.
                                 workSheet.Cells[1, 13] = exportNoteList.Count;
+                                // The names ExportFileList's CopyFile will give the copied files, the workbook's own among them
+                                HashSet<string> copiedNames = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { Path.GetFileName(newFileName) };
 
                                 // 배정된 노트목록
                                 for (int idx = 0; idx < exportNoteList.Count; idx++)
@@ -136,16 +138,16 @@ namespace iNotePC_v3
                                     workSheet.Cells[(idx + 2), 8] = exportNoteList[idx].Status;
                                     FileInfoClass noteFinfo = null;
                                     // Column 9 gets the note file's name and column 10 the
-                                    // preservation file's name. Each stays empty when its lookup
-                                    // fails.
+                                    // preservation file's name, as the copy in the zip is named.
+                                    // Each stays empty when its lookup fails.
                                     if (db.SelectFileInfo(out noteFinfo, exportNoteList[idx].NoteFile, "ProcessExportContentBackup_7884"))
                                     {
-                                        workSheet.Cells[(idx + 2), 9] = noteFinfo.Name;
+                                        workSheet.Cells[(idx + 2), 9] = CopiedFileName(copiedNames, noteFinfo.Name);
                                     }
 
                                     if (db.SelectFileInfo(out ExportPreserveFileInfo, exportNoteList[idx].PreserveFile, "ProcessExportContentBackup_7890"))
                                     {
-                                        workSheet.Cells[(idx + 2), 10] = ExportPreserveFileInfo.Name;
+                                        workSheet.Cells[(idx + 2), 10] = CopiedFileName(copiedNames, ExportPreserveFileInfo.Name);
                                     }
                                 }
 
@@ -609,6 +611,20 @@ namespace iNotePC_v3
             }
 
             logger.Debug("============ ExportFileList Ended ============");
+        }
+
+        /// <summary>
+        /// The name CopyFile picks for fileName in a folder that holds the names already taken,
+        /// which it then takes too.
+        /// </summary>
+        private static string CopiedFileName(HashSet<string> takenNames, string fileName)
+        {
+            string name = fileName;
+            for (int count = 1; !takenNames.Add(name); count++)
+            {
+                name = string.Format("{0} ({1}){2}", Path.GetFileNameWithoutExtension(fileName), count, Path.GetExtension(fileName));
+            }
+            return name;
         }
 
         /// <summary>

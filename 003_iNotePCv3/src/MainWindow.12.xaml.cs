@@ -120,6 +120,8 @@ namespace iNotePC_v3
                                 excelWorksheet.Cells[1, 11] = SelectedProjectInfo.Partner1;
                                 excelWorksheet.Cells[1, 12] = SelectedProjectInfo.Partner2;
                                 excelWorksheet.Cells[1, 13] = expNoteList.Count;
+                                // The names ExportFileList's CopyFile will give the copied files, the workbook's own among them
+                                HashSet<string> copiedNames = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { System.IO.Path.GetFileName(newFileName) };
 
                                 for (int i = 0; i < expNoteList.Count; i++)
                                 {
@@ -131,17 +133,16 @@ namespace iNotePC_v3
                                     excelWorksheet.Cells[i + 2, 6] = expNoteList[i].NoteCretDate;
                                     excelWorksheet.Cells[i + 2, 7] = expNoteList[i].NoteModyDate;
                                     excelWorksheet.Cells[i + 2, 8] = expNoteList[i].Status;
-                                    // Columns 9 and 10 hold the stored names of the note file and
-                                    // the preserve file. They stay blank when no file record is
-                                    // found. ExportFileList copies these same files under the same
-                                    // names in backup mode.
+                                    // Columns 9 and 10 hold the names of the note file and the
+                                    // preserve file as ExportFileList copies them in backup mode.
+                                    // They stay blank when no file record is found.
                                     if (db.SelectFileInfo(ref ExportNoteFileInfo, expNoteList[i].NoteFile))
                                     {
-                                        excelWorksheet.Cells[i + 2, 9] = ExportNoteFileInfo.Name;
+                                        excelWorksheet.Cells[i + 2, 9] = CopiedFileName(copiedNames, ExportNoteFileInfo.Name);
                                     }
                                     if (db.SelectFileInfo(ref ExportPreserveFileInfo, expNoteList[i].PreserveFile))
                                     {
-                                        excelWorksheet.Cells[i + 2, 10] = ExportPreserveFileInfo.Name;
+                                        excelWorksheet.Cells[i + 2, 10] = CopiedFileName(copiedNames, ExportPreserveFileInfo.Name);
                                     }
                                 }
 
@@ -731,6 +732,20 @@ namespace iNotePC_v3
             }
 
             logger.Debug("============ ExportFileList Ended ============");
+        }
+
+        /// <summary>
+        /// The name CopyFile picks for fileName in a folder that holds the names already taken,
+        /// which it then takes too.
+        /// </summary>
+        private static string CopiedFileName(HashSet<string> takenNames, string fileName)
+        {
+            string name = fileName;
+            for (int count = 1; !takenNames.Add(name); count++)
+            {
+                name = string.Format("{0} ({1}){2}", System.IO.Path.GetFileNameWithoutExtension(fileName), count, System.IO.Path.GetExtension(fileName));
+            }
+            return name;
         }
 
         /// <summary>

@@ -122,7 +122,8 @@ namespace iNotePC_v3
                                 // 13. Note idx goes to row idx + 2 because Excel rows start at 1
                                 // and row 1 is taken, so three notes fill rows 2 to 4.
                                 workSheet.Cells[1, 13] = exportNoteList.Count;
-                                // The names ExportFileList's CopyFile will give the copied files, the workbook's own among them
+                                // The names ExportFileList's CopyFile will give the copied
+                                // files, the workbook's own among them.
                                 HashSet<string> copiedNames = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { Path.GetFileName(newFileName) };
 
                                 // 배정된 노트목록

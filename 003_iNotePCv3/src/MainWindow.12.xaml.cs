@@ -120,7 +120,8 @@ namespace iNotePC_v3
                                 excelWorksheet.Cells[1, 11] = SelectedProjectInfo.Partner1;
                                 excelWorksheet.Cells[1, 12] = SelectedProjectInfo.Partner2;
                                 excelWorksheet.Cells[1, 13] = expNoteList.Count;
-                                // The names ExportFileList's CopyFile will give the copied files, the workbook's own among them
+                                // The names ExportFileList's CopyFile will give the copied
+                                // files, the workbook's own among them.
                                 HashSet<string> copiedNames = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { System.IO.Path.GetFileName(newFileName) };
 
                                 for (int i = 0; i < expNoteList.Count; i++)
